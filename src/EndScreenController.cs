@@ -1,5 +1,3 @@
-using com.hdo.hdosdk;
-using PelriVik.Analitics;
 using lannebex.domain;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -54,13 +52,13 @@ public class EndScreenController : MonoBehaviour
     public void ScoreAndStarsCalculation(float value)
     {
         string levelName = SceneManager.GetActiveScene().name;
-        HdoUtils.HdoDebugOut("Score for level " + levelName);
+        NortevikUtils.NortevikDebugOut("Score for level " + levelName);
 
         // BaseScore -1 marks a level with no parameters; the 10000 set here is overwritten further
         // down in both branches.
         if(AppController.getLevelParameters(levelName).BaseScore == -1)
         {
-            HdoUtils.HdoDebugOut("we have no LevelParameters for LevelName = " + levelName);
+            NortevikUtils.NortevikDebugOut("we have no LevelParameters for LevelName = " + levelName);
             Instance.score = 10000;
         }
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using com.hdo.hdosdk;
-using PelriVik.Analitics;
 using lannebex.domain;
 using System;
 using UnityEngine;
@@ -133,7 +131,7 @@ public class GUIHelper
         int count = 0;
 
         if (customCount == -1)
-            count = AppController.Instance.hdoPlayer.FeaturePreviewHint;
+            count = AppController.Instance.nortevikPlayer.FeaturePreviewHint;
         else
             count = customCount;
 

@@ -129,6 +129,7 @@ public class GameLogicFind : MonoBehaviour
             return;
         }
         logicInitialized = true;
+        TextPanel.GetComponent<TextPanelWorker>().initTextPanelWorker();
 
         AppController.SetMaxPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex, allActiveItems.Count);
         ItemsToFind = AppController.getLevelParameters(SceneManager.GetActiveScene().name).ItemsToFind;
@@ -188,7 +189,7 @@ public class GameLogicFind : MonoBehaviour
     /// <summary>
     /// Fills the panel from position index until it runs out of space or items. WasAdded for a
     /// single item moves index on; for a repeated name the matching items are removed from the list
-    /// instead, so index stays and the next item moves into its slot. WasFound skips an item
+    /// instead, so index stays and the next item moves into its slot. Ignored skips an item
     /// already listed.
     /// </summary>
     public void AddSelectedItemsToTextPanel()
@@ -221,7 +222,7 @@ public class GameLogicFind : MonoBehaviour
                         ActivateSelectedItems(itemName);
                     }
                 }
-                else if (addAttempt == TextPanelWorker.AddWordResult.WasFound)
+                else if (addAttempt == TextPanelWorker.AddWordResult.Ignored)
                 {
                     index++;
                 }

@@ -115,6 +115,7 @@ public class GameLogicFindPair : MonoBehaviour
             return;
         }
         logicInitialized = true;
+        TextPanel.GetComponent<TextPanelWorker>().initTextPanelWorker();
 
         AppController.SetMaxPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex, allActiveItems.Count);
         ItemsToFind = AppController.getLevelParameters(SceneManager.GetActiveScene().name).ItemsToFind;
@@ -205,10 +206,10 @@ public class GameLogicFindPair : MonoBehaviour
                 if (addAttempt == TextPanelWorker.AddWordResult.WasAdded)
                 {
                     // Every WasAdded activates and removes all same-named items, so index moves
-                    // only on WasFound.
+                    // only on Ignored.
                     ActivateSelectedItems(itemName);
                 }
-                else if (addAttempt == TextPanelWorker.AddWordResult.WasFound)
+                else if (addAttempt == TextPanelWorker.AddWordResult.Ignored)
                 {
                     index++;
                 }

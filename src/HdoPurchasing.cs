@@ -77,7 +77,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
             _configuredIapsList.Add(defaultConfig);
         }
 
-        HdoUtils.HdoDebugWarning("TIMETRAP : HdoPurchasing : IAP Config : " + jsonIapConfig);
+        NortevikUtils.NortevikDebugWarning("TIMETRAP : HdoPurchasing : IAP Config : " + jsonIapConfig);
     }
 
 
@@ -100,7 +100,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
         }
         initInProcess = true;
 
-        HdoUtils.HdoDebugOut("TIMETRAP : HdoPurchasing : start initialization");
+        NortevikUtils.NortevikDebugOut("TIMETRAP : HdoPurchasing : start initialization");
         // Create a builder, first passing in a suite of Unity provided stores.
         var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
@@ -160,7 +160,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
 
     public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
     {
-        HdoUtils.HdoDebugWarning("TIMETRAP : HdoPurchasing : initialized Ok");
+        NortevikUtils.NortevikDebugWarning("TIMETRAP : HdoPurchasing : initialized Ok");
         this.controller = controller;
         this.extensions = extensions;
 
@@ -198,8 +198,8 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
                     }
                     if(c.Owned)
                     {
-                        HdoUtils.HdoDebugWarning("TIMETRAP : HdoPurchasing : Owned "+c.ProductId);
-                        lannebex.domain.AppController.Instance.hdoPlayer.EnableFeaturesForIapItem(c.ProductId);
+                        NortevikUtils.NortevikDebugWarning("TIMETRAP : HdoPurchasing : Owned "+c.ProductId);
+                        lannebex.domain.AppController.Instance.nortevikPlayer.EnableFeaturesForIapItem(c.ProductId);
                     }
                 }
 
@@ -221,16 +221,16 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
         switch (error)
         {
             case InitializationFailureReason.PurchasingUnavailable:
-                HdoUtils.HdoDebugError("TIMETRAP : ERROR : HdoPurchasing : In App Purchases disabled in device settings");
+                NortevikUtils.NortevikDebugError("TIMETRAP : ERROR : HdoPurchasing : In App Purchases disabled in device settings");
                 break;
             case InitializationFailureReason.AppNotKnown:
-                HdoUtils.HdoDebugError("TIMETRAP : ERROR : HdoPurchasing : The store reported the app as unknown");
+                NortevikUtils.NortevikDebugError("TIMETRAP : ERROR : HdoPurchasing : The store reported the app as unknown");
                 break;
             case InitializationFailureReason.NoProductsAvailable:
-                HdoUtils.HdoDebugError("TIMETRAP : ERROR : HdoPurchasing : No products available for purchase");
+                NortevikUtils.NortevikDebugError("TIMETRAP : ERROR : HdoPurchasing : No products available for purchase");
                 break;
             default:                
-                HdoUtils.HdoDebugError("TIMETRAP : ERROR : HdoPurchasing : unknown error");
+                NortevikUtils.NortevikDebugError("TIMETRAP : ERROR : HdoPurchasing : unknown error");
                 break;
         };
         failureReason = error;
@@ -244,7 +244,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         string boughtProductId = e.purchasedProduct.definition.id;
-        HdoUtils.HdoDebugWarning("TIMETRAP : HdoPurchasing : purchased " + boughtProductId);
+        NortevikUtils.NortevikDebugWarning("TIMETRAP : HdoPurchasing : purchased " + boughtProductId);
 
         HdoProduct c = productById(boughtProductId);
 
@@ -252,7 +252,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
         {
             c.Owned = true;
         }
-        lannebex.domain.AppController.Instance.hdoPlayer.EnableFeaturesForIapItem(boughtProductId);
+        lannebex.domain.AppController.Instance.nortevikPlayer.EnableFeaturesForIapItem(boughtProductId);
 
         if (null != c && c.Owned)
         {
@@ -297,7 +297,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
                 break;
         }
 
-        HdoUtils.HdoDebugError("TIMETRAP : ERROR : HdoPurchasing : purchase failed " + i.definition.id + " reason: " + reason);
+        NortevikUtils.NortevikDebugError("TIMETRAP : ERROR : HdoPurchasing : purchase failed " + i.definition.id + " reason: " + reason);
         ShopPanelManager.findDialogueAndEnableItems(true);
 
     }
@@ -316,7 +316,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
             // If the look up found a product for this device's store and that product is ready to be sold ... 
             if (product != null && product.availableToPurchase)
             {
-                HdoUtils.HdoDebugWarning(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
+                NortevikUtils.NortevikDebugWarning(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
                 // ... buy the product. Expect a response either through ProcessPurchase or OnPurchaseFailed 
                 // asynchronously.
                 ShopPanelManager.findDialogueAndEnableItems(false);
@@ -326,7 +326,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
             else
             {
                 // ... report the product look-up failure situation  
-                HdoUtils.HdoDebugError(string.Format("TIMETRAP : ERROR : BuyProductID : Not purchasable product '{0}'", null != product ? product.definition.id : productId));
+                NortevikUtils.NortevikDebugError(string.Format("TIMETRAP : ERROR : BuyProductID : Not purchasable product '{0}'", null != product ? product.definition.id : productId));
             }
         }
         // Otherwise ...
@@ -334,7 +334,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
         {
             // ... report the fact Purchasing has not succeeded initializing yet. Consider waiting longer or 
             // retrying initiailization.
-            HdoUtils.HdoDebugError("TIMETRAP : ERROR : BuyProductID  : Purchase FAIL. Not initialized.");
+            NortevikUtils.NortevikDebugError("TIMETRAP : ERROR : BuyProductID  : Purchase FAIL. Not initialized.");
         }
     }
 
@@ -354,7 +354,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
         else
         {
             // ... report the fact Purchasing has not succeeded initializing yet.
-            HdoUtils.HdoDebugError("ERROR : BuyProductID  : Restore FAIL. Not initialized.");
+            NortevikUtils.NortevikDebugError("ERROR : BuyProductID  : Restore FAIL. Not initialized.");
         }
     }
 }

@@ -1,4 +1,3 @@
-using com.hdo.hdosdk;
 using System.Collections.Generic;
 using lannebex.domain;
 using System;
@@ -173,7 +172,7 @@ public class HintBonusPanelManager : MonoBehaviour
 
             if (url != null)
             {
-                HdoUtils.HdoDebugOut("Open rate url: " + url);
+                NortevikUtils.NortevikDebugOut("Open rate url: " + url);
                 Application.OpenURL(url);
 
                 string eventName = "Click in NewPromo";
@@ -194,16 +193,16 @@ public class HintBonusPanelManager : MonoBehaviour
                         GameButtonsPanel.Instance.StopAllCoroutines();
                     }
 
-                    AppController.Instance.hdoPlayer.FeatureFastHint = true;
+                    AppController.Instance.nortevikPlayer.FeatureFastHint = true;
                 }
                 else if (itemID == HdoPurchasing.IapId_PreviewHintPack)
                 {
-                    AppController.Instance.hdoPlayer.AddPreviewHint(10);
+                    AppController.Instance.nortevikPlayer.AddPreviewHint(10);
                 }
             }
             else
             {
-                HdoUtils.HdoDebugOut("ERROR:: no url to open");
+                NortevikUtils.NortevikDebugOut("ERROR:: no url to open");
             }
         }
 
@@ -350,14 +349,14 @@ public class HintBonusPanelManager : MonoBehaviour
 
     public void NoButton()
     {
-        HdoUtils.HdoDebugOut("TIMETRAP GameButtonsPanel : Next");
+        NortevikUtils.NortevikDebugOut("TIMETRAP GameButtonsPanel : Next");
         // Advances to the next scene by build index.
         AppController.Instance.MoveToLevel(SceneManager.GetActiveScene().buildIndex + 1, false);
     }
 
     public void CloseButton()
     {
-        HdoUtils.HdoDebugOut("TIMETRAP GameButtonsPanel : Next");
+        NortevikUtils.NortevikDebugOut("TIMETRAP GameButtonsPanel : Next");
         AppController.IgnoreClicking(false);
         // From the last scene in the build, return to the main menu instead.
         if (SceneManager.GetActiveScene().buildIndex == (SceneManager.sceneCountInBuildSettings - 1))

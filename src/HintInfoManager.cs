@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using lannebex.domain;
 
-using com.hdo.hdosdk;
 
 /// <summary>
 /// One-time tutorial: shows the photo-hint bubble, then the hint bubble, with blockers over the

@@ -47,7 +47,7 @@ public class MenuButtons : MonoBehaviour
 		AppController.Instance.trickCounter ++;
 		if( AppController.Instance.trickCounter >= 5 )
 		{
-			HdoUtils.HdoDebugWarning("All levels are opened now");
+			NortevikUtils.NortevikDebugWarning("All levels are opened now");
 			AppController.Instance.OpenAllLevels = true; 
 		}
 
@@ -91,12 +91,12 @@ public class MenuButtons : MonoBehaviour
         if (url != null)
         {
             AppController.Instance.PlayerRatedGame = 1;
-            HdoUtils.HdoDebugOut("Open rate url: " + url);
+            NortevikUtils.NortevikDebugOut("Open rate url: " + url);
             Application.OpenURL(url);
         }
         else
         {
-            HdoUtils.HdoDebugOut("ERROR:: no url to open");
+            NortevikUtils.NortevikDebugOut("ERROR:: no url to open");
         }
 	}
 

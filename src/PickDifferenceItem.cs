@@ -21,6 +21,7 @@ public class PickDifferenceItem : MonoBehaviour {
             {
                 element.gameObject.GetComponent<Button>().interactable = false;
                 CreatCycle(this.gameObject, element);
+                ChangeScore();
                 GameLogicDifference.Instance.selectedElementsLeft.RemoveAt(index);
                 break;
             }
@@ -45,6 +46,7 @@ public class PickDifferenceItem : MonoBehaviour {
             {
                 element.GetComponent<Button>().interactable = false;
                 CreatCycle(this.gameObject, element);
+                ChangeScore();
                 GameLogicDifference.Instance.selectedElementsRight.RemoveAt(index);
                 break;
             }

@@ -74,12 +74,12 @@ public class RatePanelManager : MonoBehaviour {
         if(url != null)
         {
 			AppController.Instance.PlayerRatedGame = 1;
-            HdoUtils.HdoDebugOut("Open rate url: " + url);
+            NortevikUtils.NortevikDebugOut("Open rate url: " + url);
             Application.OpenURL(url);
         }
         else
         {
-            HdoUtils.HdoDebugOut("ERROR:: no url to open");
+            NortevikUtils.NortevikDebugOut("ERROR:: no url to open");
         }
 
 		// The dialog closes whether or not a URL was opened, which also restores clicking.

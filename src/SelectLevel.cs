@@ -77,12 +77,12 @@ public class SelectLevel : MonoBehaviour
         
         if (levelIsClosed)
         {
-			HdoUtils.HdoDebugOut ("HDO SelectLevel : OnPushSelected - level is closed");
+			NortevikUtils.NortevikDebugOut ("HDO SelectLevel : OnPushSelected - level is closed");
             AppController.Instance.DisplayDialog("level_locked", "step_by_step_msg");
             return;
         }
         
-        HdoUtils.HdoDebugOut("HDO SelectLevel : OnPushSelected");
+        NortevikUtils.NortevikDebugOut("HDO SelectLevel : OnPushSelected");
 
 		// Earlier load coroutines are stopped so that a quick second tap cannot call MoveToLevel
 		// twice.

@@ -55,7 +55,7 @@ public class ShopPanelManager : MonoBehaviour
         int indexer = 0;
 		// shopItemsList needs at least as many entries as configuredIaps; otherwise the index runs
 		// past the end and an exception is thrown.
-		foreach (HdoProduct product in AppController.Instance.hdoPurchasing.configuredIaps)
+		foreach (HdoProduct product in AppController.Instance.nortevikPurchasing.configuredIaps)
 		{
             SetupItem(shopItemsList[indexer++], false, product);
         }
@@ -72,28 +72,28 @@ public class ShopPanelManager : MonoBehaviour
         bool isPurchased = product.Owned;
 		// A product also counts as bought when the player already has its feature. PreviewHint and
 		// GoldMaster count as owned only when FeaturePreviewHint is over 999.
-		if (product.ProductId.Equals(HdoPurchasing.IapId_FastHint) && AppController.Instance.hdoPlayer.FeatureFastHint)
+		if (product.ProductId.Equals(HdoPurchasing.IapId_FastHint) && AppController.Instance.nortevikPlayer.FeatureFastHint)
 		{
 			Debug.Log ("TIMETRAP : ShopResiser : FastHint is already enabeled");
 			isPurchased = true;
 		}
-		else if (product.ProductId.Equals(HdoPurchasing.IapId_UnlockNoAds) && AppController.Instance.hdoPlayer.FeatureUnlockNoAds)
+		else if (product.ProductId.Equals(HdoPurchasing.IapId_UnlockNoAds) && AppController.Instance.nortevikPlayer.FeatureUnlockNoAds)
 		{
 			Debug.Log ("TIMETRAP : ShopResiser : Unlock No Ads is already enabeled");
 			isPurchased = true;
 		}
-		else if(product.ProductId.Equals(HdoPurchasing.IapId_Skip) && AppController.Instance.hdoPlayer.FeatureSkip)
+		else if(product.ProductId.Equals(HdoPurchasing.IapId_Skip) && AppController.Instance.nortevikPlayer.FeatureSkip)
 		{
 			Debug.Log ("TIMETRAP : ShopResiser : Skip is already enabeled");
 			isPurchased = true;
 		}
-		else if(product.ProductId.Equals(HdoPurchasing.IapId_PreviewHintPack) && AppController.Instance.hdoPlayer.FeaturePreviewHint > 999)
+		else if(product.ProductId.Equals(HdoPurchasing.IapId_PreviewHintPack) && AppController.Instance.nortevikPlayer.FeaturePreviewHint > 999)
 		{
 			Debug.Log ("TIMETRAP : ShopResiser : PreviewHint is already enabeled forever");
 			isPurchased = true;
 		}
 		
-		else if(product.ProductId.Equals(HdoPurchasing.IapId_GoldMaster) && AppController.Instance.hdoPlayer.FeatureFastHint && AppController.Instance.hdoPlayer.FeatureSkip && AppController.Instance.hdoPlayer.FeaturePreviewHint > 999)
+		else if(product.ProductId.Equals(HdoPurchasing.IapId_GoldMaster) && AppController.Instance.nortevikPlayer.FeatureFastHint && AppController.Instance.nortevikPlayer.FeatureSkip && AppController.Instance.nortevikPlayer.FeaturePreviewHint > 999)
 		{
 			Debug.Log ("TIMETRAP : ShopResiser : LakeABoss is already enabeled by promo");
 			isPurchased = true;
@@ -141,7 +141,7 @@ public class ShopPanelManager : MonoBehaviour
             return;
         }
 
-		AppController.Instance.hdoPurchasing.BuyItem(itemID);
+		AppController.Instance.nortevikPurchasing.BuyItem(itemID);
 	}
 
 	// Открытие панели
@@ -176,7 +176,7 @@ public class ShopPanelManager : MonoBehaviour
 		yield return new WaitForSeconds(0.8f);
 
 		//открываем панель полезных бонусов, повторно мы её не откроем до следующего запуска приложения.
-        if (!PlayerPrefs.HasKey("isInstantHintBonusShown") && !AppController.Instance.hdoPlayer.FeatureFastHint)
+        if (!PlayerPrefs.HasKey("isInstantHintBonusShown") && !AppController.Instance.nortevikPlayer.FeatureFastHint)
 		{
             PlayerPrefs.SetInt("isInstantHintBonusShown", 1);
 
@@ -235,7 +235,7 @@ public class ShopPanelManager : MonoBehaviour
             return;
         }
         
-		AppController.Instance.hdoPurchasing.RestoreTransactions();     
+		AppController.Instance.nortevikPurchasing.RestoreTransactions();     
 	}
 
 	/**
@@ -288,19 +288,19 @@ public class ShopPanelManager : MonoBehaviour
 			manager.SetItemIsPurchased(itemID, isPurchased);
 
 			//Это критичные действия, так что ставим сразу все, что у нас точно есть, и так как уже куплено, все отключаем.
-			if (AppController.Instance.hdoPlayer.FeatureFastHint)
+			if (AppController.Instance.nortevikPlayer.FeatureFastHint)
 			{
 				manager.SetItemIsPurchased(HdoPurchasing.IapId_FastHint, true);
 			}
-			if (AppController.Instance.hdoPlayer.FeatureUnlockNoAds)
+			if (AppController.Instance.nortevikPlayer.FeatureUnlockNoAds)
 			{
 				manager.SetItemIsPurchased(HdoPurchasing.IapId_UnlockNoAds, true);
 			}
-			if (AppController.Instance.hdoPlayer.FeatureSkip)
+			if (AppController.Instance.nortevikPlayer.FeatureSkip)
 			{
 				manager.SetItemIsPurchased(HdoPurchasing.IapId_Skip, true);
 			}
-			if (AppController.Instance.hdoPlayer.FeaturePreviewHint > 999)
+			if (AppController.Instance.nortevikPlayer.FeaturePreviewHint > 999)
 			{
 				manager.SetItemIsPurchased(HdoPurchasing.IapId_PreviewHintPack, true);
 			}

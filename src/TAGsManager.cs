@@ -111,17 +111,17 @@ public class TAGsManager : MonoBehaviour
     /// </summary>
     private void AddDefaultValues()
     {
-        _defaultValues.Add(NortevikPurchasing.IapId_FastHint, "FastHint:Ever");
-        _defaultValues.Add(NortevikPurchasing.IapId_UnlockNoAds, "UnlockNoAds:Ever");
-        _defaultValues.Add(NortevikPurchasing.IapId_Skip, "Skip:Ever");
-        _defaultValues.Add(NortevikPurchasing.IapId_GoldMaster, "FastHint:Ever, Skip:Ever, UnlockNoAds:Ever, PreviewHint:Ever");
-        _defaultValues.Add(NortevikPurchasing.IapId_LikeABoss, "FastHint:Ever, Skip:Ever, UnlockNoAds:Ever, PreviewHint:50");
-        _defaultValues.Add(NortevikPurchasing.IapId_PreviewHintPack, "PreviewHint:" + iap_PreviewHintPackDefaultSize);
+        _defaultValues.Add(HdoPurchasing.IapId_FastHint, "FastHint:Ever");
+        _defaultValues.Add(HdoPurchasing.IapId_UnlockNoAds, "UnlockNoAds:Ever");
+        _defaultValues.Add(HdoPurchasing.IapId_Skip, "Skip:Ever");
+        _defaultValues.Add(HdoPurchasing.IapId_GoldMaster, "FastHint:Ever, Skip:Ever, UnlockNoAds:Ever, PreviewHint:Ever");
+        _defaultValues.Add(HdoPurchasing.IapId_LikeABoss, "FastHint:Ever, Skip:Ever, UnlockNoAds:Ever, PreviewHint:50");
+        _defaultValues.Add(HdoPurchasing.IapId_PreviewHintPack, "PreviewHint:" + iap_PreviewHintPackDefaultSize);
         // Key is the pack id plus "Size", built the same way as iap_PreviewHintPackSize only if
         // the pack id has that value.
-        _defaultValues.Add(NortevikPurchasing.IapId_PreviewHintPack + "Size", iap_PreviewHintPackDefaultSize.ToString());
-        _defaultValues.Add(NortevikPlayer.FeatureId_PreviewHint + "_InitialCount", "3");
-        _defaultValues.Add(NortevikPlayer.FeatureId_PreviewHint + "_DefaultRewards", "0");
+        _defaultValues.Add(HdoPurchasing.IapId_PreviewHintPack + "Size", iap_PreviewHintPackDefaultSize.ToString());
+        _defaultValues.Add(HdoPlayer.FeatureId_PreviewHint + "_InitialCount", "3");
+        _defaultValues.Add(HdoPlayer.FeatureId_PreviewHint + "_DefaultRewards", "0");
         _defaultValues.Add(feature_ScenesBetweenADs, "1");
         //PRODUCTION VERSION OF ADS
         _defaultValues.Add(feature_ADsTestDeviceIDs, string.Empty);

@@ -43,7 +43,7 @@ public class TransNeedEl : MonoBehaviour
             else
             {
                 // No mouse and no touch means the touch ended, so the drop is handled here.
-                HdoUtils.HdoDebugOut("TIMETRAP Loose focus");
+                NortevikUtils.NortevikDebugOut("TIMETRAP Loose focus");
                 OnMouseUp();
             }
            
@@ -52,24 +52,24 @@ public class TransNeedEl : MonoBehaviour
 
     public void OnMouseEnter()
     {
-        HdoUtils.HdoDebugWarning("****** TIMETRAP : Repository Item : OnMouseEnter");
+        NortevikUtils.NortevikDebugWarning("****** TIMETRAP : Repository Item : OnMouseEnter");
     }
 
     public void OnMouseExit()
     {
-        HdoUtils.HdoDebugWarning("******* TIMETRAP : Repository Item : OnMouseExit");
+        NortevikUtils.NortevikDebugWarning("******* TIMETRAP : Repository Item : OnMouseExit");
     }
 
     public void OnMouseDown()
     {
-        HdoUtils.HdoDebugOut("TIMETRAP : Repository Item : OnMouseDown");
+        NortevikUtils.NortevikDebugOut("TIMETRAP : Repository Item : OnMouseDown");
         checkPress = true;
         Instance = this;
     }
 
     public void OnMouseUp()
     {
-        HdoUtils.HdoDebugOut("TIMETRAP : Repository Item : OnMouseUp");
+        NortevikUtils.NortevikDebugOut("TIMETRAP : Repository Item : OnMouseUp");
         checkPress = false;
 
         // Only this scene measures the drop distance; in other scenes the previous enter value of
@@ -78,7 +78,7 @@ public class TransNeedEl : MonoBehaviour
         {
             float dist = Vector3.Distance(transform.position, KeyElController.Instance.gameObject.transform.position);
 
-            HdoUtils.HdoDebugOut("TIMETRAP : Repository Item dropped with distance: " + dist);
+            NortevikUtils.NortevikDebugOut("TIMETRAP : Repository Item dropped with distance: " + dist);
 
             // Drop radius is 70 world units, which are screen pixels for an overlay canvas.
             if (dist < 70)
@@ -107,7 +107,7 @@ public class TransNeedEl : MonoBehaviour
         var img = gameObject.GetComponent<UnityEngine.UI.Image>();
         if (null == img)
         {
-            HdoUtils.HdoDebugWarning("TIMETRAP img is null");
+            NortevikUtils.NortevikDebugWarning("TIMETRAP img is null");
             return;
         }
 

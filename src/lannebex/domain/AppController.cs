@@ -70,14 +70,14 @@ namespace lannebex.domain
             get { return _ADsManager; }
         }
 
-        private NortevikPurchasing _nortevikPurchasing;
-        public NortevikPurchasing nortevikPurchasing
+        private HdoPurchasing _nortevikPurchasing;
+        public HdoPurchasing nortevikPurchasing
         {
             get
             {
                 if (_nortevikPurchasing == null)
                 {
-                    _nortevikPurchasing = gameObject.GetComponent<NortevikPurchasing>();
+                    _nortevikPurchasing = gameObject.GetComponent<HdoPurchasing>();
                 }
 
                 return _nortevikPurchasing;
@@ -126,7 +126,7 @@ namespace lannebex.domain
 
         #region public variables
 
-        public NortevikPlayer nortevikPlayer
+        public HdoPlayer nortevikPlayer
         {
             get { return _model.CurrentPlayer; }
         }
@@ -421,7 +421,7 @@ namespace lannebex.domain
             _model = new AppModel();
 
             _TAGsManager = gameObject.GetComponent<TAGsManager>();
-            _nortevikPurchasing = gameObject.GetComponent<NortevikPurchasing>();
+            _nortevikPurchasing = gameObject.GetComponent<HdoPurchasing>();
             _AudioManager = gameObject.GetComponent<AudioManager>();
             _ADsManager = gameObject.GetComponent<ADsManager>();
 

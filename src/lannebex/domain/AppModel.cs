@@ -35,7 +35,7 @@ public class HdoPlayer
             bool oldValue = FeatureUnlockNoAds;
             if (oldValue != value)
             {
-                HdoUtils.HdoDebugOut("HDO : PlayerPrefs set NoAds to " + value);
+                NortevikUtils.NortevikDebugOut("HDO : PlayerPrefs set NoAds to " + value);
                 int newValue = value ? 1 : 0;
                 UnityEngine.PlayerPrefs.SetInt(FeatureId_UnlockNoAds, newValue);
                 UnityEngine.PlayerPrefs.Save();
@@ -57,7 +57,7 @@ public class HdoPlayer
             bool oldValue = FeatureFastHint;
             if (oldValue != value)
             {
-                HdoUtils.HdoDebugOut("HDO : PlayerPrefs set FastHint to " + value);
+                NortevikUtils.NortevikDebugOut("HDO : PlayerPrefs set FastHint to " + value);
                 int newValue = value ? 1 : 0;
                 UnityEngine.PlayerPrefs.SetInt(FeatureId_FastHint, newValue);
                 UnityEngine.PlayerPrefs.Save();
@@ -79,7 +79,7 @@ public class HdoPlayer
             bool oldValue = FeatureSkip;
             if (oldValue != value)
             {
-                HdoUtils.HdoDebugOut("HDO : PlayerPrefs set Skip to " + value);
+                NortevikUtils.NortevikDebugOut("HDO : PlayerPrefs set Skip to " + value);
                 int newValue = value ? 1 : 0;
                 UnityEngine.PlayerPrefs.SetInt(FeatureId_Skip, newValue);
                 UnityEngine.PlayerPrefs.Save();
@@ -95,7 +95,7 @@ public class HdoPlayer
 
             if (false == UnityEngine.PlayerPrefs.HasKey(FeatureId_PreviewHint))
             {
-                HdoUtils.HdoDebugOut("HDO : PlayerPrefs : PreviewHint set to initial value (3) ");
+                NortevikUtils.NortevikDebugOut("HDO : PlayerPrefs : PreviewHint set to initial value (3) ");
                 // granting of this amount of hints mustn't be repeated
                 // in a case if it became zero
                 if (false == this.initialPreviewHintsGranted)
@@ -120,7 +120,7 @@ public class HdoPlayer
             }
             if (oldValue != value)
             {
-                HdoUtils.HdoDebugOut("HDO : PlayerPrefs set PreviewHint to " + value);
+                NortevikUtils.NortevikDebugOut("HDO : PlayerPrefs set PreviewHint to " + value);
                 UnityEngine.PlayerPrefs.SetInt(FeatureId_PreviewHint, value);
                 UnityEngine.PlayerPrefs.Save();
             }
@@ -145,21 +145,21 @@ public class HdoPlayer
         {
             string featureId = featureArray[0].Trim();
             string featureValue = featureArray[1].Trim();
-            HdoUtils.HdoDebugOut("HdoFeatures : EnableFeature " + featureId + " with value " + featureValue);
+            NortevikUtils.NortevikDebugOut("HdoFeatures : EnableFeature " + featureId + " with value " + featureValue);
             if (featureId.Equals(FeatureId_UnlockNoAds))
             {
-                HdoUtils.HdoDebugOut("Set UnlockNoAds to true");
+                NortevikUtils.NortevikDebugOut("Set UnlockNoAds to true");
                 FeatureUnlockNoAds = true;
                 lannebex.domain.AppController.Instance.MaxPlayedLevel = UnityEngine.SceneManagement.SceneManager.sceneCountInBuildSettings;
             }
             else if (featureId.Equals(FeatureId_FastHint))
             {
-                HdoUtils.HdoDebugOut("Set FastHint to true");
+                NortevikUtils.NortevikDebugOut("Set FastHint to true");
                 FeatureFastHint = true;
             }
             else if (featureId.Equals(FeatureId_Skip))
             {
-                HdoUtils.HdoDebugOut("Set Skip to true");
+                NortevikUtils.NortevikDebugOut("Set Skip to true");
                 FeatureSkip = true;
             }
             else if (featureId.Equals(FeatureId_PreviewHint))
@@ -176,19 +176,19 @@ public class HdoPlayer
                         AddPreviewHint(PreviewHintToAdd);
                     } else
                     {
-                        HdoUtils.HdoDebugError("ERROR : HdoFeatures :  unable to parce value \"" + featureValue+"\"" );
+                        NortevikUtils.NortevikDebugError("ERROR : HdoFeatures :  unable to parce value \"" + featureValue+"\"" );
                     }
                 }
             }
             else
             {
-                HdoUtils.HdoDebugError("Unknown feature id:" + featureId);
+                NortevikUtils.NortevikDebugError("Unknown feature id:" + featureId);
             }
                 
         }
         else
         {
-            HdoUtils.HdoDebugError("\"ERROR : HdoFeatures :  featureArray.Length != 2 : "+featureString);
+            NortevikUtils.NortevikDebugError("\"ERROR : HdoFeatures :  featureArray.Length != 2 : "+featureString);
         }
     }
 
@@ -226,7 +226,7 @@ public class HdoPlayer
         }
         else
         {
-            HdoUtils.HdoDebugError("ERROR: unknown productId: " + productId);
+            NortevikUtils.NortevikDebugError("ERROR: unknown productId: " + productId);
             return string.Empty;
         }
     }
@@ -238,11 +238,11 @@ public class HdoPlayer
 
         if ( null==tags || 0 == tags.Length)
         {
-            HdoUtils.HdoDebugWarning("HDO : HdoPlayer : no tags for the itemId " + productId);
+            NortevikUtils.NortevikDebugWarning("HDO : HdoPlayer : no tags for the itemId " + productId);
             tags = defaultTagsForProductId(productId);
         }
 
-        HdoUtils.HdoDebugWarning("HDO : HdoPlayer : EnableFeatures : itemId="+productId + " tags="+tags);
+        NortevikUtils.NortevikDebugWarning("HDO : HdoPlayer : EnableFeatures : itemId="+productId + " tags="+tags);
         System.Collections.Generic.List<string> tagsArray = new System.Collections.Generic.List<string>(tags.Trim().Split(',')); // "FastHint:true, Skip:true"
         foreach (var tag in tagsArray)
         {
