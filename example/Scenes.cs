@@ -129,10 +129,10 @@ namespace Example
             MenuButtons buttons = menu.AddComponent<MenuButtons>();
             GameObject options = Ui.Node("OptionsBox", dialogCanvas, active: false);
             options.AddComponent<PanelFadeAnimationScript>();
-            GameObject optionsPanel = Ui.Node("Panel", options, 0f, 0f, 600f, 400f);
-            Slider("SoundSlider", optionsPanel, 60f);
-            Slider("MusicSlider", optionsPanel, -60f);
-            Ui.Button("BackButton", optionsPanel, buttons, "BackButton", options, 0f, -150f);
+            Ui.Picture("Background", options);
+            Slider("SoundSlider", options, 60f);
+            Slider("MusicSlider", options, -60f);
+            Ui.Button("BackButton", options, buttons, "BackButton", options, 0f, -150f);
 
             Ui.Button("ShopButton", menu, buttons, "ShopButton", shop, -400f, 0f);
             Ui.Button("OptionsButton", menu, buttons, "OptionsButton", options, -200f, 0f);
@@ -379,8 +379,8 @@ namespace Example
             manager.ButtonClose = Ui.Button("ButtonClose", panel, manager, "ButtonClosePressed", null, 400f, 260f).gameObject;
             manager.ButtonRestore = Ui.Button("ButtonRestore", panel, manager, "ButtonRestorePressed", null, -400f, 260f).gameObject;
             manager.ActivityIndicator = Ui.Node("ActivityIndicator", panel);
-            manager.instantHintBonusPanelPrefab = Prefabs.HintBonusPanel();
-            manager.photoHintBonusPanelPrefab = Prefabs.HintBonusPanel();
+            manager.instantHintBonusPanelPrefab = Prefabs.HintBonusPanel(instantHint: true);
+            manager.photoHintBonusPanelPrefab = Prefabs.HintBonusPanel(photoHint: true);
             manager.shopItemsList = new List<GameObject>();
             for (int i = 0; i < 5; i++)
             {
@@ -413,8 +413,8 @@ namespace Example
             manager.ButtonOk = Ui.Button("ButtonOk", panel, manager, "ButtonOkPressed", null, -150f, -120f).gameObject;
             manager.ButtonCancel = Ui.Button("ButtonCancel", panel, manager, "ButtonCancelPressed", null, 150f, -120f).gameObject;
             manager.ButtonWatchVideo = Ui.Button("ButtonWatchVideo", panel, manager, "ButtonWatchVideoPressed", null, 0f, -180f).gameObject;
-            manager.instantHintBonusPanelPrefab = Prefabs.HintBonusPanel();
-            manager.photoHintBonusPanelPrefab = Prefabs.HintBonusPanel();
+            manager.instantHintBonusPanelPrefab = Prefabs.HintBonusPanel(instantHint: true);
+            manager.photoHintBonusPanelPrefab = Prefabs.HintBonusPanel(photoHint: true);
             return dialog;
         }
     }
@@ -450,7 +450,7 @@ namespace Example
         }
 
         /// <summary>The offer of another game whose download grants a hint reward.</summary>
-        public static GameObject HintBonusPanel()
+        public static GameObject HintBonusPanel(bool instantHint = false, bool photoHint = false)
         {
             return Host.Prefab("HintBonusPanel", root =>
             {
@@ -460,6 +460,8 @@ namespace Example
                 manager.description1Text = Ui.Label("Description", panel, string.Empty, 0f, 80f).gameObject;
                 manager.iconImage = Ui.Picture("Icon", panel).gameObject;
                 manager.iconSprites = Scenes.Sprites("GameIcon", 9);
+                manager.showInstantHintBonusDialog = instantHint;
+                manager.showPhotoHintBonusDialog = photoHint;
                 Ui.Button("DownloadButton", panel, manager, "DownloadButton", null, -120f, -150f);
                 Ui.Button("CloseBonusButton", panel, manager, "CloseButton", null, 120f, -150f);
             });

@@ -151,6 +151,6 @@ public class GameLogicPuzzle : MonoBehaviour
 				AppController.Instance.AchivLevelsWithoutHint = 0;
 			}
 		}
-		EndScreenController.Instance.ScoreAndStarsCalculation(sec);
+		EndScreenController.Instance.ScoreAndStarsCalculation(min * 60 + sec);
 	}
 }

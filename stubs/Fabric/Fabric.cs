@@ -1,6 +1,6 @@
 // Stands in for the Fabric SDK (Fabric.Runtime.Fabric and Fabric.Crashlytics.Crashlytics): only
-// what the game calls. Initialize only notes that it ran; Log keeps each line and prints it.
-using System;
+// what the game calls. Initialize only notes that it ran; Log keeps each line and prints it through
+// the host's console (so it also lands in Host.Log).
 using System.Collections.Generic;
 
 namespace Fabric.Runtime
@@ -49,7 +49,7 @@ namespace Fabric.Crashlytics
         public static void Log(string message)
         {
             lock (sync) { lines.Add(message); }
-            Console.WriteLine(message);
+            UnityEngine.Host.Print(message);
         }
     }
 }

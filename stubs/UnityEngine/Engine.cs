@@ -379,6 +379,7 @@ namespace UnityEngine
             Time.Advance(realDelta);
 
             RunStarts();
+            Host.DispatchMouse();
             foreach (Behaviour b in behaviours.ToArray())
             {
                 if (!b.destroyed && b.started && b.enableNotified && b.gameObject.activeInHierarchy) Send(b, "Update");

@@ -261,13 +261,17 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Within the frame, after the scripts' Update, as the event system does.</summary>
-        internal static void DispatchPointer()
+        /// <summary>Mouse messages and drags, within the frame before the scripts' Update.</summary>
+        internal static void DispatchMouse()
         {
             Action action = pointerAction;
             pointerAction = null;
             action?.Invoke();
+        }
 
+        /// <summary>A click, within the frame after the scripts' Update, as the event system does.</summary>
+        internal static void DispatchPointer()
+        {
             GameObject target = clicked;
             clicked = null;
             if (target == null || !target.activeInHierarchy || !Hits(target)) return;
