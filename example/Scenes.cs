@@ -203,15 +203,6 @@ namespace Example
             logic.TextPanel = parts.TextPanel;
             logic.black = parts.Black;
             logic.canvas = parts.LevelCanvas;
-            logic.allActiveItems = new List<GameObject>();
-            logic.firstElements = new List<GameObject>();
-            logic.secondElements = new List<GameObject>();
-            logic.needItems = new List<GameObject>();
-            logic.panelUIPoint = new List<GameObject>();
-            logic.activeItems = new List<GameObject>();
-            logic.selectedItems = new List<GameObject>();
-            logic.nonselectedItems = new List<GameObject>();
-            logic.needPosition = new List<GameObject>();
             parts.GameController.AddComponent<EndGameControllerSherlock>();
             parts.GameController.AddComponent<EndGame>().dialog = parts.EndDialog;
             return logic;
@@ -381,7 +372,6 @@ namespace Example
             manager.ActivityIndicator = Ui.Node("ActivityIndicator", panel);
             manager.instantHintBonusPanelPrefab = Prefabs.HintBonusPanel(instantHint: true);
             manager.photoHintBonusPanelPrefab = Prefabs.HintBonusPanel(photoHint: true);
-            manager.shopItemsList = new List<GameObject>();
             for (int i = 0; i < 5; i++)
             {
                 GameObject row = Ui.Node("ShopItem" + i, panel, 0f, 180f - 100f * i, 800f, 90f, false);

@@ -53,11 +53,7 @@ namespace Tests
 
         static void OpenDifferenceLevel()
         {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("MainMenu", Scenes.MainMenu);
-            Host.AddScene("Level1", DifferenceLevel);
-            Host.AddScene("LoadScreen", Scenes.LoadScreen);
-            OpenScene(2);
+            OpenLevel("Level1", DifferenceLevel);
         }
 
         [Fact]

@@ -42,18 +42,6 @@ namespace Tests
             Assert.True(Find("EndDialog").activeSelf);
         }
 
-        static void Launch(string name, System.Action level)
-        {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("MainMenu", Scenes.MainMenu);
-            Host.AddScene(name, level);
-            Host.Start();
-            Host.Step();
-            SceneManager.LoadScene(2);
-            Host.Step();
-            Host.Step();
-        }
-
         [Fact]
         public void LevelFromTheLoadScreenScoresPicksPunishesMissesAndEnds()
         {
@@ -157,7 +145,7 @@ namespace Tests
         [Fact]
         public void WordPanelUsesOneLineOnAPhoneAndTwoOnATablet()
         {
-            Launch("Level4", LongWordLevel);
+            OpenLevel("Level4", LongWordLevel);
             float[] phone = Words().Select(w => w.transform.localPosition.y).ToArray();
             Assert.Equal(2, phone.Length);
             Assert.Equal(phone[0], phone[1]);
@@ -167,7 +155,7 @@ namespace Tests
             Host.Reset();
             Host.Echo = false;
             Screen.dpi = 160f;
-            Launch("Level4", LongWordLevel);
+            OpenLevel("Level4", LongWordLevel);
             float[] tablet = Words().Select(w => w.transform.localPosition.y).ToArray();
             Assert.Equal(6, tablet.Length);
             Assert.Equal(6, GameLogicFind.Instance.activeItems.Count);
@@ -195,10 +183,10 @@ namespace Tests
             AppController.LevelsData["TimedLevel"] = new LevelParameters(1000, 120, 0, 10, 10);
             try
             {
-                Launch("Level5", () => Scenes.LevelFrame());
+                OpenLevel("Level5", () => Scenes.LevelFrame());
                 Host.AddScene("TimedLevel", () => Scenes.LevelFrame());
                 Assert.Equal(new[] { 1, 2, 2, 3 }, Stars(2, 19600f, 19601f, 38500f, 38501f));
-                Assert.Equal(new[] { 1, 2, 2, 3 }, Stars(3, 60f, 59.5f, 40f, 39.5f));
+                Assert.Equal(new[] { 1, 2, 2, 3 }, Stars(4, 60f, 59.5f, 40f, 39.5f));
                 Assert.Equal("3037", Find<Text>("EndDialog/Panel/Score").text);
                 EndScreenController.Instance.ScoreAndStarsCalculation(1f);
                 Assert.Equal("24000", Find<Text>("EndDialog/Panel/Score").text);

@@ -94,11 +94,7 @@ namespace Tests
         [Fact]
         public void FirstRunTutorialShowsThePhotoHintBubbleOnceAfterTheZoomPanel()
         {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("MainMenu", Scenes.MainMenu);
-            Host.AddScene("Level0", TutorialLevel);
-            Host.AddScene("LoadScreen", Scenes.LoadScreen);
-            OpenScene(2);
+            OpenLevel("Level0", TutorialLevel);
             Host.Wait(4f);
             Assert.False(Find("PhotoHintInfoTab").activeSelf);
             Assert.False(PlayerPrefs.HasKey("HintInfoPanelShown"));

@@ -1,6 +1,5 @@
 using Example;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -49,14 +48,7 @@ namespace Tests
         [Fact]
         public void KeyFoundLastOpensTheLockAfterADragAndGoesBackWhenDroppedElsewhere()
         {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("MainMenu", Scenes.MainMenu);
-            Host.AddScene("Level6", KeyLevel);
-            Host.Start();
-            Host.Step();
-            SceneManager.LoadScene(2);
-            Host.Step();
-            Host.Step();
+            OpenLevel("Level6", KeyLevel);
 
             GameLogicFind logic = GameLogicFind.Instance;
             GameObject key = Find("Key");

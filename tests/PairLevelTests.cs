@@ -3,7 +3,6 @@ using System.Linq;
 using Example;
 using lannebex.domain;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -22,11 +21,6 @@ namespace Tests
             logic.TextPanel = parts.TextPanel;
             logic.black = parts.Black;
             logic.canvas = parts.LevelCanvas;
-            logic.allActiveItems = new List<GameObject>();
-            logic.firstElements = new List<GameObject>();
-            logic.secondElements = new List<GameObject>();
-            logic.needItems = new List<GameObject>();
-            logic.activeItems = new List<GameObject>();
             parts.GameController.AddComponent<EndGameControllerSherlock>();
             parts.GameController.AddComponent<EndGame>().dialog = parts.EndDialog;
             string[] names = { "Key", "Key", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup" };
@@ -47,14 +41,7 @@ namespace Tests
         [Fact]
         public void PairsOfCardsScoreOnceCountDownAndEndTheLevel()
         {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("MainMenu", Scenes.MainMenu);
-            Host.AddScene("Level3", PairLevel);
-            Host.Start();
-            Host.Step();
-            SceneManager.LoadScene(2);
-            Host.Step();
-            Host.Step();
+            OpenLevel("Level3", PairLevel);
 
             GameLogicFindPair logic = GameLogicFindPair.Instance;
             Assert.Equal("5 pairs of Cup", WordText("Cup"));

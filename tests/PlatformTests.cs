@@ -21,7 +21,6 @@ namespace Tests
                 generator = Ui.Node("Generator", canvas).AddComponent<GenerationItems>();
                 generator.canvas = Ui.Node("Items", canvas, 0f, 0f, 1280f, 720f);
                 generator.tmp = Host.Prefab("Item", root => root.AddComponent<Image>());
-                generator.items = new List<GameObject>();
                 generator.nameXML = nameXML;
             });
             Host.Start();

@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Example;
 using lannebex.domain;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -27,7 +25,6 @@ namespace Tests
         {
             LevelParts parts = Scenes.LevelFrame();
             GameLogicPuzzle logic = parts.GameController.AddComponent<GameLogicPuzzle>();
-            logic.allActiveItems = new List<GameObject>();
             for (int i = 1; i <= 4; i++)
             {
                 GameObject tile = Ui.Picture(i.ToString(), parts.Items, Ui.Sprite("Tile" + i), -150f + 100f * i, 0f).gameObject;
@@ -49,14 +46,7 @@ namespace Tests
         /// <summary>Opens the puzzle after waiting the given time, then solves it one hint at a time.</summary>
         static void SolveWithHints(float thinkingTime)
         {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("MainMenu", Scenes.MainMenu);
-            Host.AddScene("PuzzleLevel", PuzzleLevel);
-            Host.Start();
-            Host.Step();
-            SceneManager.LoadScene(2);
-            Host.Step();
-            Host.Step();
+            OpenLevel("PuzzleLevel", PuzzleLevel);
             Assert.Equal(GameButtonsPanel.HintsType.puzzle, GameButtonsPanel.Instance.hintsType);
             Assert.Equal(new[] { 1, 1, 0, 0 }, GameLogicPuzzle.Instance.puzzlesRot);
             Assert.Equal(2, Rotated());

@@ -169,6 +169,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitSerialized(c);
             Attach(c);
             Engine.ComponentAdded(c);
             return c;
