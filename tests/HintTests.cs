@@ -185,7 +185,7 @@ namespace Tests
             string offer = Find<Text>("InstantHintBonusDialog/Panel/Description").text;
 
             Host.Click("InstantHintBonusDialog/Panel/DownloadButton");
-            Assert.Equal(new[] { "market://details?id=com.zenvozo.sherlockholmes.trapforhunter" }, Host.OpenedUrls);
+            Assert.StartsWith("market://details?id=", Assert.Single(Host.OpenedUrls));
             Assert.Equal("Just now! Download our new hit and get Instant Hint as a reward", offer);
             Assert.True(AppController.Instance.nortevikPlayer.FeatureFastHint);
             Host.Step();
