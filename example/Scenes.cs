@@ -18,10 +18,10 @@ namespace Example
 
     /// <summary>
     /// The scenes of the build, made in code with the game's own classes as the scene files would
-    /// hold them: 0 the splash with the persistent app object, 1 the level map, 2 a hidden-object
-    /// level, 3 the load screen.
+    /// hold them: 0 the splash with the persistent app object, 1 the level map, 2..14 the levels
+    /// Level0..Level12, 15 the load screen (its own index means "after the last level").
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>Level0's pictures: the first visit's set, the second visit's set, then two more.</summary>
         public static readonly string[] FirstSet = { "Umbrella", "Lantern", "Teapot", "Coin", "Coin" };
@@ -32,7 +32,11 @@ namespace Example
         {
             Host.AddScene("Premenu", Splash);
             Host.AddScene("MainMenu", MainMenu);
-            Host.AddScene("Level0", Level0);
+            for (int n = 0; n < LevelCount; n++)
+            {
+                int level = n;
+                Host.AddScene("Level" + n, () => Level(level));
+            }
             Host.AddScene("LoadScreen", LoadScreen);
         }
 
@@ -108,9 +112,9 @@ namespace Example
             scroll.horizontalScrollbar = Ui.Node("Scrollbar", scrollView, 0f, -240f).AddComponent<Scrollbar>();
             GameObject content = Ui.Node("Content", scrollView, 0f, 0f, 1200f, 500f);
             GameObject indicator = Ui.Node("ActivityIndicator", canvas, active: false);
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < LevelCount; i++)
             {
-                GameObject button = Ui.Node("Level" + i + "Button", content, -300f + 300f * i, 0f, 200f, 200f);
+                GameObject button = Ui.Node("Level" + i + "Button", content, -540f + 90f * i, 0f, 80f, 80f);
                 button.AddComponent<Image>();
                 button.AddComponent<AudioSource>();
                 SelectLevel select = button.AddComponent<SelectLevel>();
@@ -127,12 +131,15 @@ namespace Example
             GameObject menu = Ui.Node("MenuButtons", canvas, 0f, -300f);
             menu.AddComponent<AudioSource>();
             MenuButtons buttons = menu.AddComponent<MenuButtons>();
+            LocalizeImagesScript logo = Ui.Picture("Logo", canvas, Ui.Sprite("Logo", 400, 120), 0f, 280f).gameObject.AddComponent<LocalizeImagesScript>();
+            logo.translatedSprite_en = Ui.Sprite("Logo-en", 400, 120);
+            logo.translatedSprite_de = Ui.Sprite("Logo-de", 400, 120);
             GameObject options = Ui.Node("OptionsBox", dialogCanvas, active: false);
             options.AddComponent<PanelFadeAnimationScript>();
             Ui.Picture("Background", options);
             Slider("SoundSlider", options, 60f);
             Slider("MusicSlider", options, -60f);
-            Ui.Button("BackButton", options, buttons, "BackButton", options, 0f, -150f);
+            Localized(Ui.Button("BackButton", options, buttons, "BackButton", options, 0f, -150f), "alert_ok");
 
             Ui.Button("ShopButton", menu, buttons, "ShopButton", shop, -400f, 0f);
             Ui.Button("OptionsButton", menu, buttons, "OptionsButton", options, -200f, 0f);
@@ -146,67 +153,16 @@ namespace Example
             GameObject start = Ui.Node(name + "Start", parent, -200f, y, 10f, 10f);
             GameObject finish = Ui.Node(name + "Finish", parent, 200f, y, 10f, 10f);
             GameObject knob = Ui.Node(name, parent, 0f, y, 40f, 40f);
-            knob.AddComponent<Image>();
+            knob.AddComponent<Image>().sprite = Ui.Sprite("Knob", 40, 40);
             VolumController volume = knob.AddComponent<VolumController>();
             volume.startPoint = start;
             volume.finishPoint = finish;
+            string which = name == "SoundSlider" ? "Sound" : "Music";
+            Trigger(knob, EventTriggerType.PointerEnter, volume, which + "Enter");
+            Trigger(knob, EventTriggerType.PointerExit, volume, which + "Exit");
         }
 
-        // ------------------------------------------------------------ 2: hidden-object level
-
-        public static void Level0()
-        {
-            LevelParts parts = LevelFrame();
-            Dictionary<string, int> copies = new Dictionary<string, int>();
-            List<GameObject> all = new List<GameObject>();
-            List<GameObject> first = new List<GameObject>(), second = new List<GameObject>();
-            string[][] sets = { FirstSet, SecondSet, Others };
-            for (int s = 0; s < sets.Length; s++)
-            {
-                foreach (string name in sets[s])
-                {
-                    int copy = copies.TryGetValue(name, out int n) ? n + 1 : 0;
-                    copies[name] = copy;
-                    GameObject item = Item(parts, name, copy == 0 ? name : name + "-copy", -520f + 95f * all.Count, 150f - 60f * (all.Count % 4));
-                    all.Add(item);
-                    if (s == 0) first.Add(item);
-                    if (s == 1) second.Add(item);
-                }
-            }
-            GameLogicFind logic = FindLogic(parts);
-            logic.allActiveItems = all;
-            logic.firstElements = first;
-            logic.secondElements = second;
-        }
-
-        /// <summary>A picture item: hidden among the others until the word panel lists it.</summary>
-        public static GameObject Item(LevelParts parts, string name, string spriteName, float x, float y)
-        {
-            GameObject item = Ui.Node(name, parts.Items, x, y, 64f, 64f);
-            item.AddComponent<Image>().sprite = Ui.Sprite(spriteName);
-            Button button = item.AddComponent<Button>();
-            button.interactable = false;
-            item.AddComponent<CanvasGroup>().blocksRaycasts = false;
-            button.onClick.AddPersistentListener(item.AddComponent<PickItem>(), "Pick");
-            return item;
-        }
-
-        /// <summary>The find logic on the level's GameController, with the end of the level.</summary>
-        public static GameLogicFind FindLogic(LevelParts parts)
-        {
-            GameLogicFind logic = parts.GameController.AddComponent<GameLogicFind>();
-            logic.initOnStart = true;
-            logic.score = parts.Score;
-            logic.multi = parts.Multi;
-            logic.timerBar = parts.TimerBar;
-            logic.scope = parts.Scope;
-            logic.TextPanel = parts.TextPanel;
-            logic.black = parts.Black;
-            logic.canvas = parts.LevelCanvas;
-            parts.GameController.AddComponent<EndGameControllerSherlock>();
-            parts.GameController.AddComponent<EndGame>().dialog = parts.EndDialog;
-            return logic;
-        }
+        // ------------------------------------------------------------ 2..14: the level frame
 
         /// <summary>Everything of a level but its logic: picture canvas, buttons panel, dialogs.</summary>
         public static LevelParts LevelFrame()
@@ -275,6 +231,7 @@ namespace Example
             zoom.closeButton = close.gameObject;
 
             parts.EndDialog = EndDialog(guiCanvas, buttons);
+            PromoPanel(parts, guiCanvas);
 
             Ui.Set(buttons, "prefabOval", Prefabs.Oval());
             Ui.Set(buttons, "_btnHint", parts.Hint);
@@ -294,9 +251,9 @@ namespace Example
             Image stars = Ui.Picture("Stars", panel, null, 0f, 150f);
             Text score = Ui.Label("Score", panel, string.Empty, 0f, 60f);
             Text message = Ui.Label("ScoreMessage", panel, string.Empty, 0f, 0f);
-            Button replay = Ui.Button("Replay", panel, buttons, "Replay", null, -200f, -150f);
-            Button next = Ui.Button("Next", panel, buttons, "Next", null, 0f, -150f);
-            Button menu = Ui.Button("Menu", panel, buttons, "MenuButtonClickAfterLevelEnd", null, 200f, -150f);
+            Button replay = Localized(Ui.Button("Replay", panel, buttons, "Replay", null, -200f, -150f), "Replay");
+            Button next = Localized(Ui.Button("Next", panel, buttons, "Next", null, 0f, -150f), "Next");
+            Button menu = Localized(Ui.Button("Menu", panel, buttons, "MenuButtonClickAfterLevelEnd", null, 200f, -150f), "Menu");
 
             EndScreenController end = dialog.AddComponent<EndScreenController>();
             end.placeStar = stars.gameObject;
@@ -317,12 +274,52 @@ namespace Example
             return dialog;
         }
 
-        // ------------------------------------------------------------ 3: load screen
+        /// <summary>The button's label follows the device language.</summary>
+        static Button Localized(Button button, string key)
+        {
+            button.transform.Find("Text").gameObject.AddComponent<TextLocalizationController>().key = key;
+            return button;
+        }
+
+        /// <summary>The cover-flow panel of other games, opened from the level's buttons panel over the level's canvases.</summary>
+        static void PromoPanel(LevelParts parts, GameObject guiCanvas)
+        {
+            GameObject canvas = Ui.Canvas("PromoCanvas");
+            NewCrossPromoManager manager = canvas.AddComponent<NewCrossPromoManager>();
+            manager.dialogCanvas = parts.DialogCanvas;
+            manager.guiCanvas = guiCanvas;
+            manager.LevelCanvas = parts.LevelCanvas;
+            manager.thisPanel = Ui.Node("PromoPanel", canvas, 0f, 0f, 1280f, 720f, false);
+            Ui.Button("OpenPromo", parts.GuiPanel, manager, "PressOpenButton", null, 300f, 40f);
+            Ui.Button("ClosePromo", manager.thisPanel, manager, "PressCloseButton", null, 560f, 300f);
+
+            GameObject view = Ui.Node("SelectLevelScrollView", manager.thisPanel, 0f, 0f, 1200f, 400f);
+            GameObject content = Ui.Node("Content", view, 0f, 0f, 1200f, 400f);
+            ScrollRect scroll = view.AddComponent<ScrollRect>();
+            scroll.content = (RectTransform)content.transform;
+            scroll.movementType = ScrollRect.MovementType.Unrestricted;
+            CoverFlowScroll flow = view.AddComponent<CoverFlowScroll>();
+            Trigger(view, EventTriggerType.BeginDrag, flow, "StartDrag");
+            Trigger(view, EventTriggerType.EndDrag, flow, "EndDrug");
+            flow.scrollPanel = scroll.content;
+            flow.center = (RectTransform)Ui.Node("Center", view).transform;
+            flow.spacingBetweenButtons = 20;
+            flow.startButtonIndex = 1;
+            flow.buttonsArray = new GameObject[PromotedGames.Length];
+            for (int i = 0; i < PromotedGames.Length; i++)
+            {
+                flow.buttonsArray[i] = Ui.Button("Game" + i, content, manager, "PressPromoButton", PromotedGames[i]).gameObject;
+            }
+            Ui.Label("TopText", manager.thisPanel, string.Empty, 0f, 300f).gameObject.AddComponent<NewCrossPromoTopTextChanger>();
+        }
+
+        // ------------------------------------------------------------ 15: load screen
 
         public static void LoadScreen()
         {
             EventSystem();
             Camera();
+            Ui.Canvas("DialogCanvas");
             GameObject canvas = Ui.Canvas("LoadCanvas");
             GameObject screen = Ui.Node("LoadScreen", canvas, 0f, 0f, 1280f, 720f);
             screen.AddComponent<AudioSource>();

@@ -85,38 +85,10 @@ namespace Tests
             }
         }
 
-        static readonly string[] Games = { "com.example.first", "com.example.second", "com.example.third" };
-
-        static void PromoScene()
-        {
-            Scenes.EventSystem();
-            Scenes.Camera();
-            GameObject canvas = Ui.Canvas("PromoCanvas");
-            NewCrossPromoManager manager = canvas.AddComponent<NewCrossPromoManager>();
-            manager.dialogCanvas = Ui.Canvas("DialogCanvas");
-            manager.guiCanvas = Ui.Canvas("GuiCanvas");
-            manager.LevelCanvas = Ui.Canvas("LevelCanvas");
-            manager.thisPanel = Ui.Node("PromoPanel", canvas, 0f, 0f, 1280f, 720f, false);
-            Ui.Button("OpenPromo", manager.guiCanvas, manager, "PressOpenButton");
-            Ui.Button("ClosePromo", manager.thisPanel, manager, "PressCloseButton", null, 560f, 300f);
-
-            GameObject view = Ui.Node("SelectLevelScrollView", manager.thisPanel, 0f, 0f, 1200f, 400f);
-            GameObject content = Ui.Node("Content", view, 0f, 0f, 1200f, 400f);
-            CoverFlowScroll flow = view.AddComponent<CoverFlowScroll>();
-            flow.scrollPanel = (RectTransform)content.transform;
-            flow.center = (RectTransform)Ui.Node("Center", view).transform;
-            flow.spacingBetweenButtons = 20;
-            flow.startButtonIndex = 1;
-            flow.buttonsArray = Games.Select((id, i) => Ui.Button("Game" + i, content, manager, "PressPromoButton", id).gameObject).ToArray();
-            Ui.Label("TopText", manager.thisPanel, string.Empty, 0f, 300f).gameObject.AddComponent<NewCrossPromoTopTextChanger>();
-        }
-
         [Fact]
         public void CoverFlowPanelHidesTheCanvasesCentresTheNearestGameAndOpensItsStorePage()
         {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("Promo", PromoScene);
-            OpenScene(1);
+            OpenScene(2);
             Host.Click("OpenPromo");
             Host.Wait(0.2f);
             Assert.True(Find("PromoPanel").activeSelf);
@@ -128,24 +100,18 @@ namespace Tests
             Assert.Equal(-140f, flow.scrollPanel.anchoredPosition.x, 1);
             string secondName = top.text;
 
-            flow.StartDrag();
-            flow.scrollPanel.anchoredPosition = new Vector2(-250f, 0f);
-            Host.Step();
-            flow.EndDrug();
+            Host.Swipe(Find("SelectLevelScrollView"), new Vector2(-110f, 0f));
             Host.Wait(1f);
             Assert.Equal(2, flow.minDistanceButtonIndex);
             Assert.Equal(-280f, flow.scrollPanel.anchoredPosition.x, 1);
             Assert.NotEqual(secondName, top.text);
-            flow.StartDrag();
-            flow.scrollPanel.anchoredPosition = new Vector2(-170f, 0f);
-            Host.Step();
-            flow.EndDrug();
+            Host.Swipe(Find("SelectLevelScrollView"), new Vector2(110f, 0f));
             Host.Wait(1f);
             Assert.Equal(1, flow.minDistanceButtonIndex);
             Assert.Equal(secondName, top.text);
 
             Host.Click("Game1");
-            Assert.Equal(new[] { StoreLink(Games[1]) }, Host.OpenedUrls);
+            Assert.Equal(new[] { StoreLink(Scenes.PromotedGames[1]) }, Host.OpenedUrls);
             Host.Click("ClosePromo");
             Assert.False(Find("PromoPanel").activeSelf);
             Assert.True(Find("DialogCanvas").activeSelf && Find("GuiCanvas").activeSelf && Find("LevelCanvas").activeSelf);

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,52 +6,9 @@ namespace Tests
 {
     public class DifferenceTests : GameTest
     {
-        static readonly string[] Differences = { "Vase", "Clock", "Bird" };
-
-        /// <summary>A spot-the-difference level: two scrolled pictures with the same tiles on each side.</summary>
-        static void DifferenceLevel()
-        {
-            LevelParts parts = Scenes.LevelFrame();
-            ScrollToFinger follow = parts.GameController.AddComponent<ScrollToFinger>();
-            GameLogicDifference logic = parts.GameController.AddComponent<GameLogicDifference>();
-            logic.selectedElementsLeft = Side("Left", follow, "PickDiffLeft", out follow.levelLeft);
-            logic.selectedElementsRight = Side("Right", follow, "PickDiffRight", out follow.levelRight);
-            logic.cycle = Host.Prefab("Circle", root => root.AddComponent<Image>());
-            logic.dialogWin = parts.EndDialog;
-            DifferenceTimer timer = parts.GameController.AddComponent<DifferenceTimer>();
-            timer.score = parts.Score;
-            timer.multi = parts.Multi;
-            timer.timerBar = parts.TimerBar;
-        }
-
-        static List<GameObject> Side(string side, ScrollToFinger follow, string pick, out ScrollRect view)
-        {
-            GameObject canvas = Ui.Canvas("LevelCanvas" + side);
-            GameObject scroll = Ui.Node("View", canvas, side == "Left" ? -320f : 320f, 60f, 620f, 560f);
-            view = scroll.AddComponent<ScrollRect>();
-            scroll.AddComponent<MouseOverControl>();
-            view.onValueChanged.AddPersistentListener(follow, "ScrollFinger" + side);
-            GameObject picture = Ui.Node("Picture", scroll, 0f, 0f, 900f, 700f);
-            view.content = (RectTransform)picture.transform;
-            picture.AddComponent<Image>();
-            List<GameObject> tiles = new List<GameObject>();
-            for (int i = 0; i < Differences.Length; i++)
-            {
-                GameObject tile = Ui.Node(Differences[i], picture, -300f + 300f * i, 100f * i, 40f, 40f);
-                RectTransform rt = (RectTransform)tile.transform;
-                rt.anchorMin = rt.anchorMax = new Vector2(0.2f + 0.3f * i, 0.7f - 0.2f * i);
-                tile.AddComponent<Image>();
-                PickDifferenceItem item = tile.AddComponent<PickDifferenceItem>();
-                item.popUpScorePrefab = Host.Prefab("ScorePopup", root => root.AddComponent<Text>());
-                tile.AddComponent<Button>().onClick.AddPersistentListener(item, pick);
-                tiles.Add(tile);
-            }
-            return tiles;
-        }
-
         static void OpenDifferenceLevel()
         {
-            OpenLevel("Level1", DifferenceLevel);
+            OpenScene(5);
         }
 
         [Fact]
@@ -123,13 +78,13 @@ namespace Tests
             left.normalizedPosition = new Vector2(0.4f, 0.6f);
             Assert.Equal(Vector2.zero, right.normalizedPosition);
 
-            Host.BeginDrag(leftView);
-            left.normalizedPosition = new Vector2(0.3f, 0.8f);
-            Assert.Equal(new Vector2(0.3f, 0.8f), right.normalizedPosition);
+            Host.Swipe(leftView, new Vector2(-56f, 14f));
+            Assert.Equal(0.6f, left.normalizedPosition.x, 3);
+            Assert.Equal(0.5f, left.normalizedPosition.y, 3);
+            Assert.Equal(left.normalizedPosition, right.normalizedPosition);
 
-            Host.EndDrag(leftView);
             left.normalizedPosition = new Vector2(0.9f, 0.1f);
-            Assert.Equal(new Vector2(0.3f, 0.8f), right.normalizedPosition);
+            Assert.Equal(0.6f, right.normalizedPosition.x, 3);
         }
     }
 }

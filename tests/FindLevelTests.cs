@@ -130,22 +130,10 @@ namespace Tests
             Assert.Equal(new[] { "Anchor", "Bottle", "Candle", "Coin", "Coin", "Compass", "Feather", "Hammer", "Teapot", "Violin" }, Chosen());
         }
 
-        static void LongWordLevel()
-        {
-            LevelParts parts = Scenes.LevelFrame();
-            GameLogicFind logic = Scenes.FindLogic(parts);
-            for (int i = 0; i < 7; i++)
-            {
-                GameObject item = Scenes.Item(parts, "Item " + i + " with a long name", "Long" + i, -500f + 150f * i, 100f);
-                logic.allActiveItems.Add(item);
-                logic.firstElements.Add(item);
-            }
-        }
-
         [Fact]
         public void WordPanelUsesOneLineOnAPhoneAndTwoOnATablet()
         {
-            OpenLevel("Level4", LongWordLevel);
+            OpenScene(7);
             float[] phone = Words().Select(w => w.transform.localPosition.y).ToArray();
             Assert.Equal(2, phone.Length);
             Assert.Equal(phone[0], phone[1]);
@@ -155,7 +143,7 @@ namespace Tests
             Host.Reset();
             Host.Echo = false;
             Screen.dpi = 160f;
-            OpenLevel("Level4", LongWordLevel);
+            OpenScene(7);
             float[] tablet = Words().Select(w => w.transform.localPosition.y).ToArray();
             Assert.Equal(6, tablet.Length);
             Assert.Equal(6, GameLogicFind.Instance.activeItems.Count);
@@ -180,11 +168,11 @@ namespace Tests
         [Fact]
         public void StarCutOffsInPointsAndInSecondsMode()
         {
-            AppController.LevelsData["TimedLevel"] = new LevelParameters(1000, 120, 0, 10, 10);
+            LevelParameters level2 = AppController.LevelsData["Level2"];
+            AppController.LevelsData["Level2"] = new LevelParameters(1000, 120, 0, 10, 10);
             try
             {
-                OpenLevel("Level5", () => Scenes.LevelFrame());
-                Host.AddScene("TimedLevel", () => Scenes.LevelFrame());
+                OpenScene(2);
                 Assert.Equal(new[] { 1, 2, 2, 3 }, Stars(2, 19600f, 19601f, 38500f, 38501f));
                 Assert.Equal(new[] { 1, 2, 2, 3 }, Stars(4, 60f, 59.5f, 40f, 39.5f));
                 Assert.Equal("3037", Find<Text>("EndDialog/Panel/Score").text);
@@ -193,7 +181,7 @@ namespace Tests
             }
             finally
             {
-                AppController.LevelsData.Remove("TimedLevel");
+                AppController.LevelsData["Level2"] = level2;
             }
         }
     }

@@ -45,16 +45,6 @@ namespace Tests
             Host.Step();
         }
 
-        /// <summary>The example's splash, map and load screen around a level built by the test, opened at once.</summary>
-        protected static void OpenLevel(string name, Action build)
-        {
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("MainMenu", Scenes.MainMenu);
-            Host.AddScene(name, build);
-            Host.AddScene("LoadScreen", Scenes.LoadScreen);
-            OpenScene(2);
-        }
-
         protected static GameObject Find(string name)
         {
             GameObject go = Host.FindAny(name);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using Example;
 using lannebex.domain;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -69,32 +68,10 @@ namespace Tests
             Assert.Equal("Would you like to refill now?", DialogText("Text2"));
         }
 
-        static GameObject Tab(string name, GameObject parent)
-        {
-            GameObject tab = Ui.Node(name, parent, 0f, 0f, 400f, 120f, false);
-            tab.AddComponent<PanelFadeAnimationScript>();
-            Ui.Label("Text", Ui.Node("Bubble", tab), string.Empty);
-            return tab;
-        }
-
-        /// <summary>Level0 with the first-run hint tutorial over its buttons.</summary>
-        static void TutorialLevel()
-        {
-            Scenes.Level0();
-            GameObject panel = Ui.Node("HintInfoPanel", Host.FindAny("GuiCanvas"));
-            HintInfoManager info = panel.AddComponent<HintInfoManager>();
-            info.PhotoHintInfo = Tab("PhotoHintInfoTab", panel);
-            info.HintInfo = Tab("HintInfoTab", panel);
-            info.PhotoHintInfoBlockers = new List<GameObject> { Ui.Node("PhotoBlocker", panel, active: false) };
-            info.HintInfoBlockers = new List<GameObject> { Ui.Node("HintBlocker", panel, active: false) };
-            info.BlockToRemove = Ui.Node("BlockToRemove", panel);
-            info.BlockToActivate = Ui.Node("BlockToActivate", panel, active: false);
-        }
-
         [Fact]
         public void FirstRunTutorialShowsThePhotoHintBubbleOnceAfterTheZoomPanel()
         {
-            OpenLevel("Level0", TutorialLevel);
+            OpenScene(2);
             Host.Wait(4f);
             Assert.False(Find("PhotoHintInfoTab").activeSelf);
             Assert.False(PlayerPrefs.HasKey("HintInfoPanelShown"));

@@ -1,43 +1,12 @@
-using Example;
 using UnityEngine;
 using UnityEngine.UI;
+using lannebex.domain;
 using Xunit;
 
 namespace Tests
 {
     public class KeyLevelTests : GameTest
     {
-        static void KeyLevel()
-        {
-            LevelParts parts = Scenes.LevelFrame();
-            GameLogicFind logic = Scenes.FindLogic(parts);
-            Object.Destroy(parts.GameController.GetComponent<EndGame>());
-            foreach (string name in new[] { "Umbrella", "Lantern" })
-            {
-                GameObject item = Scenes.Item(parts, name, name, -300f + 200f * logic.allActiveItems.Count, 100f);
-                logic.allActiveItems.Add(item);
-                logic.firstElements.Add(item);
-            }
-
-            GameObject lockObject = Ui.Picture("Lock", parts.Items, Ui.Sprite("Locked"), 300f, -100f).gameObject;
-            lockObject.AddComponent<KeyElController>();
-            GameObject key = Scenes.Item(parts, "Key", "Key", -400f, -100f);
-            key.tag = "key";
-            TransNeedEl drag = key.AddComponent<TransNeedEl>();
-            drag.enabled = false;
-            drag.locks = lockObject.transform;
-            drag.locku = Ui.Sprite("Unlocked");
-            logic.allActiveItems.Add(key);
-            logic.needItems.Add(key);
-            logic.panelUIPoint.Add(Ui.Node("KeySlot", parts.GuiPanel, 450f, 0f, 64f, 64f));
-
-            TransitionNext next = parts.GameController.AddComponent<TransitionNext>();
-            next.enabled = false;
-            next.hand = Ui.Node("Hand", parts.GuiPanel, active: false);
-            next.button = Ui.Node("NextButton", parts.GuiPanel, active: false);
-            next.findText = parts.TextPanel;
-        }
-
         static void Drag(GameObject key, Vector3 to)
         {
             Host.Press(key);
@@ -48,7 +17,7 @@ namespace Tests
         [Fact]
         public void KeyFoundLastOpensTheLockAfterADragAndGoesBackWhenDroppedElsewhere()
         {
-            OpenLevel("Level6", KeyLevel);
+            OpenScene(6);
 
             GameLogicFind logic = GameLogicFind.Instance;
             GameObject key = Find("Key");
@@ -67,19 +36,23 @@ namespace Tests
             Assert.NotEqual(slot, key.transform.position);
             Host.Wait(2f);
             Assert.Equal(slot, key.transform.position);
+            Assert.False(Find("NextButton").activeSelf);
 
             GameObject lockObject = Find("Lock");
-            Host.Press(key);
-            Host.MovePointer(lockObject.transform.position);
-            lockObject.GetComponent<KeyElController>().ElmenentEnter();
-            Host.Release();
+            Drag(key, lockObject.transform.position);
             Host.Step();
             Assert.True(key == null);
             Assert.Equal("Unlocked", lockObject.GetComponent<Image>().sprite.name);
-            Assert.True(Find("GameController").GetComponent<TransitionNext>().enabled);
             Assert.True(logic.isEndGame);
             Assert.True(Find("NextButton").activeSelf);
-            Assert.False(Find("EndDialog").activeSelf);
+            Host.Wait(1f);
+            Assert.True(Find("EndDialog").activeSelf);
+            Assert.NotNull(Find<Image>("EndDialog/Panel/Stars").sprite);
+
+            Host.Click("NextButton");
+            Host.Wait(1f);
+            Assert.Equal("LoadScreen", Host.ActiveScene);
+            Assert.Equal(7, AppController.Instance.LevelToLoad);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -7,30 +6,23 @@ namespace Tests
 {
     public class LocalizationTests : GameTest
     {
-        static void LocalizedScene()
-        {
-            Scenes.EventSystem();
-            Scenes.Camera();
-            GameObject canvas = Ui.Canvas("Canvas");
-            Ui.Label("Title", canvas, "title").gameObject.AddComponent<TextLocalizationController>().key = "level_locked";
-            LocalizeImagesScript banner = Ui.Picture("Banner", canvas, Ui.Sprite("EditorBanner")).gameObject.AddComponent<LocalizeImagesScript>();
-            banner.translatedSprite_de = Ui.Sprite("GermanBanner");
-            banner.translatedSprite_en = Ui.Sprite("EnglishBanner");
-            LocalizeImagesScript badge = Ui.Picture("Badge", canvas, Ui.Sprite("EditorBadge")).gameObject.AddComponent<LocalizeImagesScript>();
-            badge.translatedSprite_fr = Ui.Sprite("FrenchBadge");
-        }
-
         [Fact]
-        public void GermanDeviceGetsEnglishTextsWithoutAGermanFileAndTheGermanPicture()
+        public void GermanDeviceGetsEnglishTextsWithoutAGermanFileAndTheGermanPictureWhereOneIsGiven()
         {
             Application.systemLanguage = SystemLanguage.German;
-            Host.AddScene("Premenu", Scenes.Splash);
-            Host.AddScene("Localized", LocalizedScene);
             OpenScene(1);
             Assert.Equal("de", LanguageController.Instance.GetLanguage());
-            Assert.Equal("Level locked", Find<Text>("Title").text);
-            Assert.Equal("GermanBanner", Find<Image>("Banner").sprite.name);
-            Assert.Equal("EditorBadge", Find<Image>("Badge").sprite.name);
+            Assert.Equal("Logo-de", Find<Image>("Logo").sprite.name);
+            Host.Click("OptionsButton");
+            Host.Step();
+            Assert.Equal("OK", Find<Text>("BackButton/Text").text);
+
+            Assert.Empty(Host.Errors);
+            Host.Reset();
+            Host.Echo = false;
+            Application.systemLanguage = SystemLanguage.French;
+            OpenScene(1);
+            Assert.Equal("Logo", Find<Image>("Logo").sprite.name);
         }
 
         [Fact]

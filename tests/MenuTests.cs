@@ -37,6 +37,25 @@ namespace Tests
             Assert.Equal("Level0", Host.ActiveScene);
         }
 
+        [Fact]
+        public void AfterTheLastLevelTheLoadScreenShowsTheClosingTextAndTheGameReturnsToTheMap()
+        {
+            PlayerPrefs.SetInt("Skip", 1);
+            OpenScene(14);
+            Host.Click("SkipLevel");
+            Host.Wait(4f);
+            Assert.Equal("LoadScreen", Host.ActiveScene);
+            Assert.Equal("You have found everything. Thank you for playing!", Find<Text>("LoadScreen/StoryText").text);
+
+            Host.Wait(2f);
+            Host.Tap(640f, 360f);
+            Host.Wait(0.2f);
+            Assert.Equal("LoadScreen", Host.ActiveScene);
+            Host.Click("LastDialog/Panel/CloseBonusButton");
+            Host.Step();
+            Assert.Equal("MainMenu", Host.ActiveScene);
+        }
+
         static void AssertMap(bool level1Locked, bool level0Highlighted)
         {
             Assert.Equal("MainMenu", Host.ActiveScene);
@@ -116,7 +135,6 @@ namespace Tests
             GameObject knob = Find("SoundSlider");
             float start = Find("SoundSliderStart").transform.position.x, finish = Find("SoundSliderFinish").transform.position.x;
             float y = knob.transform.position.y;
-            knob.GetComponent<VolumController>().SoundEnter();
             Host.Press(knob);
             Host.MovePointer(new Vector2(start + 0.5f * (finish - start), y));
             Assert.Equal(0.5f, AppController.Instance.SoundVolume, 3);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Example;
 using lannebex.domain;
 using UnityEngine;
 using Xunit;
@@ -9,29 +8,6 @@ namespace Tests
 {
     public class PairLevelTests : GameTest
     {
-        static void PairLevel()
-        {
-            LevelParts parts = Scenes.LevelFrame();
-            GameLogicFindPair logic = parts.GameController.AddComponent<GameLogicFindPair>();
-            logic.initOnStart = true;
-            logic.score = parts.Score;
-            logic.multi = parts.Multi;
-            logic.timerBar = parts.TimerBar;
-            logic.scope = parts.Scope;
-            logic.TextPanel = parts.TextPanel;
-            logic.black = parts.Black;
-            logic.canvas = parts.LevelCanvas;
-            parts.GameController.AddComponent<EndGameControllerSherlock>();
-            parts.GameController.AddComponent<EndGame>().dialog = parts.EndDialog;
-            string[] names = { "Key", "Key", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup", "Cup" };
-            for (int i = 0; i < names.Length; i++)
-            {
-                GameObject card = Scenes.Item(parts, names[i], i % 2 == 0 ? names[i] : names[i] + "-copy", -550f + 100f * i, 100f);
-                logic.allActiveItems.Add(card);
-                logic.firstElements.Add(card);
-            }
-        }
-
         static string WordText(string item)
         {
             TaskObjectScript word = Find("TextPanel").GetComponentsInChildren<TaskObjectScript>().FirstOrDefault(w => w.ItemName == item);
@@ -41,7 +17,7 @@ namespace Tests
         [Fact]
         public void PairsOfCardsScoreOnceCountDownAndEndTheLevel()
         {
-            OpenLevel("Level3", PairLevel);
+            OpenScene(3);
 
             GameLogicFindPair logic = GameLogicFindPair.Instance;
             Assert.Equal("5 pairs of Cup", WordText("Cup"));

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,34 +11,20 @@ namespace Tests
 {
     public class PlatformTests : GameTest
     {
-        static GenerationItems Generator(string nameXML)
-        {
-            GenerationItems generator = null;
-            Host.AddScene("Editor", () =>
-            {
-                GameObject canvas = Ui.Canvas("LevelCanvas");
-                generator = Ui.Node("Generator", canvas).AddComponent<GenerationItems>();
-                generator.canvas = Ui.Node("Items", canvas, 0f, 0f, 1280f, 720f);
-                generator.tmp = Host.Prefab("Item", root => root.AddComponent<Image>());
-                generator.nameXML = nameXML;
-            });
-            Host.Start();
-            return generator;
-        }
-
         [Fact]
         public void LevelLayoutFromXmlBuildsItemsAnchoredTopLeftUnderTheCanvas()
         {
             string oldDataPath = Application.dataPath;
             string dataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(Path.Combine(dataPath, "Art", "Levels"));
-            File.WriteAllText(Path.Combine(dataPath, "Art", "Levels", "Attic.xml"),
+            File.WriteAllText(Path.Combine(dataPath, "Art", "Levels", "Level0.xml"),
                 "<level><item><image path=\"Clock.png\"/><rect x=\"100\" y=\"50\"/></item>" +
                 "<item><image path=\"Vase.png\"/><rect x=\"300\" y=\"220\"/></item></level>");
             try
             {
                 Application.dataPath = dataPath;
-                GenerationItems generator = Generator("Attic");
+                OpenScene(2);
+                GenerationItems generator = Find<GenerationItems>("LevelCanvas/Generator");
                 generator.GenItms();
                 Assert.Equal(new[] { "Clock", "Vase" }, generator.items.ConvertAll(i => i.name));
                 RectTransform vase = (RectTransform)generator.items[1].transform;

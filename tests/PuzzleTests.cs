@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Example;
 using lannebex.domain;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,32 +9,18 @@ namespace Tests
 {
     public class PuzzleTests : GameTest, IDisposable
     {
+        readonly LevelParameters level2 = AppController.LevelsData["Level2"];
+
+        /// <summary>Level2 with parameters that score it by time.</summary>
         public PuzzleTests()
         {
-            AppController.LevelsData["PuzzleLevel"] = new LevelParameters(1000, 120, 0, 4, 4);
+            AppController.LevelsData["Level2"] = new LevelParameters(1000, 120, 0, 4, 4);
         }
 
         public new void Dispose()
         {
-            AppController.LevelsData.Remove("PuzzleLevel");
+            AppController.LevelsData["Level2"] = level2;
             base.Dispose();
-        }
-
-        static void PuzzleLevel()
-        {
-            LevelParts parts = Scenes.LevelFrame();
-            GameLogicPuzzle logic = parts.GameController.AddComponent<GameLogicPuzzle>();
-            for (int i = 1; i <= 4; i++)
-            {
-                GameObject tile = Ui.Picture(i.ToString(), parts.Items, Ui.Sprite("Tile" + i), -150f + 100f * i, 0f).gameObject;
-                tile.AddComponent<CanvasGroup>();
-                logic.allActiveItems.Add(tile);
-            }
-            logic.items = parts.Items;
-            logic.dialogWin = parts.EndDialog;
-            logic.findText = parts.TextPanel.GetComponent<Text>();
-            logic.scope = parts.Scope;
-            Ui.Set(logic, "time", Ui.Label("Time", Ui.Node("TimeHolder", parts.GuiPanel, -300f, 0f), "00:00"));
         }
 
         static int Rotated()
@@ -46,7 +31,7 @@ namespace Tests
         /// <summary>Opens the puzzle after waiting the given time, then solves it one hint at a time.</summary>
         static void SolveWithHints(float thinkingTime)
         {
-            OpenLevel("PuzzleLevel", PuzzleLevel);
+            OpenScene(4);
             Assert.Equal(GameButtonsPanel.HintsType.puzzle, GameButtonsPanel.Instance.hintsType);
             Assert.Equal(new[] { 1, 1, 0, 0 }, GameLogicPuzzle.Instance.puzzlesRot);
             Assert.Equal(2, Rotated());
@@ -71,7 +56,7 @@ namespace Tests
             SolveWithHints(0f);
             Assert.Equal("00:33", Find<Text>("Time").text);
             Assert.Equal("3618", Find<Text>("EndDialog/Panel/Score").text);
-            Assert.Equal(3, AppController.GetStarsForLevel(2));
+            Assert.Equal(3, AppController.GetStarsForLevel(4));
         }
 
         [Fact]
@@ -79,7 +64,7 @@ namespace Tests
         {
             SolveWithHints(60f);
             Assert.Equal("01:33", Find<Text>("Time").text);
-            Assert.Equal(1, AppController.GetStarsForLevel(2));
+            Assert.Equal(1, AppController.GetStarsForLevel(4));
         }
     }
 }

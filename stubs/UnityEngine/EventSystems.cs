@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.EventSystems): the event system, the input modules'
-// pointer data and the drag handlers. A host click puts the clicked object and its parents in the
-// pointer's hovered list for that frame. Not Unity's code.
+// pointer data, the pointer and drag handlers and the event trigger that a scene wires to them. A
+// host click puts the clicked object and its parents in the pointer's hovered list for that frame.
+// Not Unity's code.
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -12,9 +14,53 @@ namespace UnityEngine.EventSystems
         void OnBeginDrag(PointerEventData eventData);
     }
 
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
     public interface IEndDragHandler : IEventSystemHandler
     {
         void OnEndDrag(PointerEventData eventData);
+    }
+
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, BeginDrag, EndDrag }
+
+    /// <summary>Calls, as a scene wires them, for the pointer entering or leaving its rect and for drags on it.</summary>
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IEndDragHandler
+    {
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry entry in triggers.ToArray())
+            {
+                if (entry.eventID == id) entry.callback.Invoke(eventData);
+            }
+        }
+
+        public void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
+        public void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+        public void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
+        public void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
     }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -31,6 +77,7 @@ namespace UnityEngine.EventSystems
     {
         public int pointerId;
         public Vector2 position;
+        public Vector2 delta;
         public List<GameObject> hovered = new List<GameObject>();
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }

@@ -30,6 +30,7 @@ namespace UnityEngine
         static GameObject clicked;
         static Action pointerAction;
         static GameObject pressed;
+        static readonly List<EventTrigger> entered = new List<EventTrigger>();
 
         public static int AddScene(string name, Action build)
         {
@@ -37,9 +38,11 @@ namespace UnityEngine
             return Engine.buildScenes.Count - 1;
         }
 
-        /// <summary>Loads the first scene at once, as the player does on launch.</summary>
+        /// <summary>Loads the first scene at once, as the player does on launch, on the device language that DEVICE_LANGUAGE names.</summary>
         public static void Start(int sceneIndex = 0)
         {
+            string language = Environment.GetEnvironmentVariable("DEVICE_LANGUAGE");
+            if (!string.IsNullOrEmpty(language)) Application.systemLanguage = Enum.Parse<SystemLanguage>(language, true);
             PlayerPrefs.Load();
             Engine.LoadNow(sceneIndex);
         }
@@ -125,7 +128,11 @@ namespace UnityEngine
             Input.fireHeld = true;
             Input.touches.Clear();
             if (!Input.mousePresent) Input.touches.Add(new Touch { position = at, phase = TouchPhase.Began });
-            pointerAction = () => SendToObject(target, "OnMouseDown");
+            pointerAction = () =>
+            {
+                Hover(at);
+                SendToObject(target, "OnMouseDown");
+            };
             Frame();
         }
 
@@ -141,6 +148,7 @@ namespace UnityEngine
                 t.phase = TouchPhase.Moved;
                 Input.touches[i] = t;
             }
+            pointerAction = () => Hover(to);
             Frame();
         }
 
@@ -179,6 +187,20 @@ namespace UnityEngine
             Frame();
         }
 
+        /// <summary>A drag over the object by delta: begin, one move, end, a frame each.</summary>
+        public static void Swipe(GameObject target, Vector2 delta)
+        {
+            Pointer(target.transform.position, null);
+            BeginDrag(target);
+            PointerEventData data = PointerInputModule.Pointer(PointerInputModule.kMouseLeftId);
+            data.delta = delta;
+            data.position += delta;
+            pointerAction = () => Drag<IDragHandler>(target, h => h.OnDrag(data));
+            Frame();
+            data.delta = Vector2.zero;
+            EndDrag(target);
+        }
+
         public static void EndDrag(GameObject target)
         {
             pointerAction = () => Drag<IEndDragHandler>(target, h => h.OnEndDrag(PointerInputModule.Pointer(PointerInputModule.kMouseLeftId)));
@@ -194,10 +216,34 @@ namespace UnityEngine
         public static void Focus(bool hasFocus) { Engine.Broadcast("OnApplicationFocus", hasFocus); }
         public static void Pause(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
 
+        /// <summary>The player closes the game: OnApplicationQuit, then the preferences are written.</summary>
         public static void Quit()
         {
             Engine.Broadcast("OnApplicationQuit");
+            PlayerPrefs.Save();
             QuitRequested = true;
+        }
+
+        /// <summary>Runs a method that carries the [ContextMenu] item of that name, as the editor's menu does.</summary>
+        public static void ContextMenu(Object target, string item)
+        {
+            foreach (System.Reflection.MethodInfo m in target.GetType().GetMethods())
+            {
+                foreach (ContextMenu menu in m.GetCustomAttributes(typeof(ContextMenu), true))
+                {
+                    if (menu.itemName != item) continue;
+                    try
+                    {
+                        m.Invoke(target, null);
+                    }
+                    catch (System.Reflection.TargetInvocationException e)
+                    {
+                        ReportException(e.InnerException ?? e);
+                    }
+                    return;
+                }
+            }
+            throw new InvalidOperationException(target.GetType().Name + " has no menu item " + item);
         }
 
         static void Frame()
@@ -233,6 +279,26 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Pointer enter and exit for the event triggers whose rect the pointer comes into or leaves.</summary>
+        static void Hover(Vector2 at)
+        {
+            PointerEventData data = PointerInputModule.Pointer(PointerInputModule.kMouseLeftId);
+            foreach (EventTrigger trigger in Object.FindObjectsOfType<EventTrigger>())
+            {
+                RectTransform rt = (RectTransform)trigger.transform;
+                bool inside = trigger.enabled && rt.rect.Contains(rt.InverseTransformPoint(at));
+                if (inside && !entered.Contains(trigger))
+                {
+                    entered.Add(trigger);
+                    trigger.OnPointerEnter(data);
+                }
+                else if (!inside && entered.Remove(trigger))
+                {
+                    trigger.OnPointerExit(data);
+                }
+            }
+        }
+
         static void SendToObject(GameObject target, string message)
         {
             foreach (Component c in target.GetComponents<MonoBehaviour>())
@@ -245,8 +311,8 @@ namespace UnityEngine
         {
             for (Transform t = target.transform; t != null; t = t.parent)
             {
-                T handler = t.gameObject.GetComponent<T>();
-                if (handler != null)
+                T[] handlers = t.gameObject.GetComponents<T>();
+                foreach (T handler in handlers)
                 {
                     try
                     {
@@ -256,8 +322,8 @@ namespace UnityEngine
                     {
                         ReportException(e);
                     }
-                    return;
                 }
+                if (handlers.Length > 0) return;
             }
         }
 
@@ -315,6 +381,7 @@ namespace UnityEngine
             clicked = null;
             pressed = null;
             pointerAction = null;
+            entered.Clear();
             QuitRequested = false;
             lock (Log) Log.Clear();
             lock (Errors) Errors.Clear();

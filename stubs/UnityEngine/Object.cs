@@ -367,6 +367,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
-        public ContextMenu(string itemName) { }
+        public readonly string itemName;
+
+        public ContextMenu(string itemName) { this.itemName = itemName; }
     }
 }

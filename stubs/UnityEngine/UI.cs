@@ -148,7 +148,8 @@ namespace UnityEngine.UI
         public float value;
     }
 
-    public class ScrollRect : UIBehaviour
+    /// <summary>A scroll view: a drag moves its content, and the position follows where the content lies in its range.</summary>
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
 
@@ -170,7 +171,7 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        /// <summary>A change raises onValueChanged.</summary>
+        /// <summary>A change moves the content over its range (centred at 0.5) and raises onValueChanged.</summary>
         public Vector2 normalizedPosition
         {
             get { return m_NormalizedPosition; }
@@ -178,11 +179,35 @@ namespace UnityEngine.UI
             {
                 if (m_NormalizedPosition.x == value.x && m_NormalizedPosition.y == value.y) return;
                 m_NormalizedPosition = value;
+                Vector2 range = Range();
+                if (content != null)
+                {
+                    Vector2 at = content.anchoredPosition;
+                    content.anchoredPosition = new Vector2(range.x > 0f ? (0.5f - value.x) * range.x : at.x, range.y > 0f ? (0.5f - value.y) * range.y : at.y);
+                }
                 if (horizontalScrollbar != null) horizontalScrollbar.value = value.x;
                 if (verticalScrollbar != null) verticalScrollbar.value = value.y;
                 m_OnValueChanged.Invoke(value);
             }
         }
+
+        /// <summary>How much wider and taller the content is than the view.</summary>
+        Vector2 Range()
+        {
+            return content == null ? Vector2.zero : content.rect.size - ((RectTransform)transform).rect.size;
+        }
+
+        public void OnBeginDrag(PointerEventData eventData) { }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            if (content == null) return;
+            content.anchoredPosition += eventData.delta;
+            Vector2 range = Range(), at = content.anchoredPosition;
+            normalizedPosition = new Vector2(range.x > 0f ? 0.5f - at.x / range.x : m_NormalizedPosition.x, range.y > 0f ? 0.5f - at.y / range.y : m_NormalizedPosition.y);
+        }
+
+        public void OnEndDrag(PointerEventData eventData) { }
     }
 
     public class Shadow : UIBehaviour
