@@ -42,7 +42,7 @@ namespace Example
                     DifferenceLevel();
                     break;
                 default:
-                    KeyLevel();
+                    KeyLevel("Level" + n);
                     break;
             }
         }
@@ -209,9 +209,9 @@ namespace Example
         // ------------------------------------------------------------ hidden object with a key
 
         /// <summary>A hidden-object level whose last find is a key, dragged to the lock to open the way on.</summary>
-        static void KeyLevel()
+        static void KeyLevel(string name)
         {
-            LevelParts parts = HiddenLevel("Level4", new[] { "Umbrella", "Lantern" }, false);
+            LevelParts parts = HiddenLevel(name, new[] { "Umbrella", "Lantern" }, false);
             GameLogicFind logic = parts.GameController.GetComponent<GameLogicFind>();
             GameObject lockObject = Ui.Picture("Lock", parts.Items, Ui.Sprite("Locked"), 300f, -100f).gameObject;
             KeyElController keyHole = lockObject.AddComponent<KeyElController>();

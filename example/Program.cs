@@ -28,14 +28,14 @@ while ((line = Console.ReadLine()) != null)
                 break;
             case "click":
                 string[] click = words[1].Split(' ');
-                Host.Click(click.Length > 1 ? Nth(click[0], int.Parse(click[1])) : Active(click[0]));
+                Host.Click(click.Length > 1 ? Nth(click[0], int.Parse(click[1])) : Host.FindActive(click[0]));
                 break;
             case "tap":
                 Vector2 at = Point(words[1]);
                 Host.Tap(at.x, at.y);
                 break;
             case "press":
-                Host.Press(Active(words[1]));
+                Host.Press(Host.FindActive(words[1]));
                 break;
             case "move":
                 Host.MovePointer(Point(words[1]));
@@ -45,7 +45,7 @@ while ((line = Console.ReadLine()) != null)
                 break;
             case "swipe":
                 string[] swipe = words[1].Split(' ', 2);
-                Host.Swipe(Active(swipe[0]), Point(swipe[1]));
+                Host.Swipe(Host.FindActive(swipe[0]), Point(swipe[1]));
                 break;
             case "scroll":
                 Host.Scroll(Number(words[1]));
@@ -94,17 +94,10 @@ static Vector2 Point(string text)
     return new Vector2(Number(xy[0]), Number(xy[1]));
 }
 
-static GameObject Active(string name)
-{
-    GameObject go = GameObject.Find(name);
-    if (go == null) throw new InvalidOperationException("No active object named " + name);
-    return go;
-}
-
 // The n-th pressable object of that name, in the order that look lists the buttons.
 static GameObject Nth(string name, int n)
 {
-    List<Button> buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == name && b.enabled && b.IsInteractable()).ToList();
+    List<Button> buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == name && Pressable(b)).ToList();
     if (n < 1 || n > buttons.Count) throw new InvalidOperationException("No button " + name + " " + n);
     return buttons[n - 1].gameObject;
 }
@@ -125,6 +118,12 @@ static void Generate(string name)
         return;
     }
     Console.WriteLine("no GenerationItems for " + name + " in this scene");
+}
+
+// A button that look lists: enabled, interactable and wired to something.
+static bool Pressable(Button button)
+{
+    return button.enabled && button.IsInteractable() && button.onClick.GetPersistentEventCount() > 0;
 }
 
 static string PathOf(Component c)
@@ -156,6 +155,6 @@ static void Look()
     }
     foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
     {
-        if (button.enabled && button.IsInteractable() && button.onClick.GetPersistentEventCount() > 0) Console.WriteLine("button: " + button.name);
+        if (Pressable(button)) Console.WriteLine("button: " + button.name);
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using lannebex.domain;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -91,11 +91,14 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- input
 
-        public static void Click(string name)
+        public static void Click(string name) { Click(FindActive(name)); }
+
+        /// <summary>The active object of that name or path; none is an error of the input.</summary>
+        public static GameObject FindActive(string name)
         {
             GameObject go = GameObject.Find(name);
             if (go == null) throw new InvalidOperationException("No active object named " + name);
-            Click(go);
+            return go;
         }
 
         /// <summary>A press and release on the object in one frame: it is hovered, and its Button fires.</summary>
