@@ -107,11 +107,12 @@ namespace Example
             return logic;
         }
 
-        static GameObject Tab(string name, GameObject parent)
+        /// <summary>A tutorial tab whose bubble, when tapped, calls skip on the tutorial.</summary>
+        static GameObject Tab(string name, GameObject parent, HintInfoManager info, string skip)
         {
             GameObject tab = Ui.Node(name, parent, 0f, 0f, 400f, 120f, false);
             tab.AddComponent<PanelFadeAnimationScript>();
-            Ui.Label("Text", Ui.Picture("Bubble", tab, Ui.Sprite(name, 400, 120)).gameObject, string.Empty);
+            Ui.Button("Bubble", tab, info, skip, label: string.Empty).GetComponent<Image>().sprite = Ui.Sprite(name, 400, 120);
             return tab;
         }
 
@@ -120,8 +121,8 @@ namespace Example
         {
             GameObject panel = Ui.Node("HintInfoPanel", parts.GuiPanel.transform.parent.gameObject);
             HintInfoManager info = panel.AddComponent<HintInfoManager>();
-            info.PhotoHintInfo = Tab("PhotoHintInfoTab", panel);
-            info.HintInfo = Tab("HintInfoTab", panel);
+            info.PhotoHintInfo = Tab("PhotoHintInfoTab", panel, info, "SkipPhotoHintButton");
+            info.HintInfo = Tab("HintInfoTab", panel, info, "SkipHintButton");
             info.PhotoHintInfoBlockers = new List<GameObject> { Ui.Node("PhotoBlocker", panel, active: false) };
             info.HintInfoBlockers = new List<GameObject> { Ui.Node("HintBlocker", panel, active: false) };
             info.BlockToRemove = Ui.Node("BlockToRemove", panel);

@@ -143,7 +143,7 @@ static void Look()
     }
     foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>())
     {
-        if (image.enabled && image.color.a > 0f && image.sprite != null) Console.WriteLine("image " + PathOf(image) + ": " + image.sprite.name + " at " + (Vector2)image.transform.position);
+        if (image.enabled && image.color.a > 0f && image.sprite != null) Console.WriteLine("image " + PathOf(image) + ": " + image.sprite.name + " at " + (Vector2)image.transform.position + " size " + ((RectTransform)image.transform).sizeDelta);
     }
     foreach (ScrollRect scroll in UnityEngine.Object.FindObjectsOfType<ScrollRect>())
     {

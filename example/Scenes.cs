@@ -207,7 +207,9 @@ namespace Example
             parts.ActivityIndicator = Ui.Node("ActivityIndicator", panel, active: false);
             panel.AddComponent<GUIPanelResizer>().HintButton = parts.Hint;
 
-            GameObject bar = Ui.Node("ScrollBar", guiCanvas, 560f, 200f);
+            GameObject bar = Ui.Picture("ScrollBar", guiCanvas, Ui.Sprite("ScrollBar", 130, 200), 560f, 200f).gameObject;
+            bar.AddComponent<PopupMenuPanelResizer>();
+            buttons.scrollMenu = bar;
             GameButtonsScrollBar scrollBar = bar.AddComponent<GameButtonsScrollBar>();
             scrollBar.DialogGO = parts.SuggestDialog;
             Ui.Button("ShopInGame", bar, scrollBar, "ShopInGame", null, 0f, 0f);

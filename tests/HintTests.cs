@@ -95,6 +95,27 @@ namespace Tests
             Host.Click("Hint");
             Assert.Equal("00:03", Find<Text>("Hint/timer").text);
 
+            // Tapped bubbles skip their tabs, but only after 2 s up, and spend no hint.
+            PlayerPrefs.DeleteKey("HintInfoPanelShown");
+            SceneManager.LoadScene(2);
+            Host.Wait(2.1f);
+            Host.Click("PhotoHintInfoTab/Bubble");
+            Host.Wait(1.1f);
+            Assert.True(Find("PhotoHintInfoTab").activeSelf);
+            Host.Wait(1f);
+            Host.Click("PhotoHintInfoTab/Bubble");
+            Host.Wait(1.1f);
+            Assert.False(Find("PhotoHintInfoTab").activeSelf);
+            Assert.Equal("3", Find<Text>("PhotoHint/Scope").text);
+            Host.Wait(5f);
+            Host.Click("HintInfoTab/Bubble");
+            Assert.True(Find("HintInfoTab").activeSelf);
+            Host.Wait(2.1f);
+            Host.Click("HintInfoTab/Bubble");
+            Host.Wait(1.1f);
+            Assert.False(Find("HintInfoTab").activeSelf);
+            Assert.Null(GameObject.Find("Hint/timer"));
+
             SceneManager.LoadScene(2);
             Host.Wait(8f);
             Assert.False(Find("HintInfoPanel").activeSelf);

@@ -12,6 +12,7 @@ namespace Tests
         public void SkipWithoutTheFeatureOffersItAndMapGoesToTheMap()
         {
             OpenScene(2);
+            Assert.Equal(new Vector2(130f, 200f) * AppController.Instance.GUIParams.ASPECT, Find<RectTransform>("GuiCanvas/ScrollBar").sizeDelta);
             Host.Click("SkipLevel");
             Assert.True(Find("DialogCanvas/Dialog").activeSelf);
             Assert.Equal("Time Machine is not armed", Find<Text>("Dialog/Panel/Text1").text);
