@@ -55,8 +55,8 @@ public class TAGsManager : MonoBehaviour
             var dependencyStatus = task.Result;
             if (dependencyStatus == Firebase.DependencyStatus.Available)
             {
-                firebaseIsInitialized = true;
                 FirebaseRemoteConfig.SetDefaults(_defaultValues);
+                firebaseIsInitialized = true;
                 InitializeFirebaseComponents();
             }
             else
