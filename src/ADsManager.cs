@@ -280,9 +280,9 @@ public class ADsManager : MonoBehaviour
     public void HandleInterstitialLeftApplication(object sender, EventArgs args)
     {
         Debug.Log("TIMETRAP ADsManager : HandleInterstitialLeftApplication - Destroy ads");
-        // Leaving the app through the ad also continues the level load and drops the ads.
-        AppController.Instance.helperCallbackLoadLevel();
-        CleanUpInterstitialAd();
+        // Leaving the app through the ad also continues the level load and drops the ads, from
+        // Update on the main thread, as the close path does.
+        isInterstitialClosed = true;
     }
 
 }

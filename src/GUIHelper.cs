@@ -215,7 +215,7 @@ public class GUIHelper
 
     /// <summary>
     /// Shrinks the font one step at a time from maxFont until the text fits maxWidth, stopping at
-    /// minFont. The temporary object it creates is left in the scene.
+    /// minFont. The temporary object it creates is destroyed before returning.
     /// </summary>
     public static int GetOptimalFontSize(string textStr, FontStyle style, float maxWidth, int minFont, int maxFont)
     {
@@ -251,6 +251,7 @@ public class GUIHelper
 
             preferedHeight = teext.preferredHeight;
         }
+        UnityEngine.Object.Destroy(dummyText);
         return currentFontSize;
     }
 }

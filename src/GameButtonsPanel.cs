@@ -311,10 +311,8 @@ public class GameButtonsPanel : MonoBehaviour {
             }
             else if (this.hintsType == HintsType.puzzle)
             {
-                // Set before the list is built. If every piece already sits at 0 degrees,
-                // Random.Range(0, 0) returns 0 and indexing the empty list throws with useHints
-                // still true.
-                this.useHints = true;
+                // If every piece already sits at 0 degrees there is nothing to hint, so useHints
+                // stays false, as in the find branch.
                 List<GameObject> hintObjList = new List<GameObject>();
 
                 for (int i = 0; i < GameLogicPuzzle.Instance.allActiveItems.Count; i++)
@@ -329,10 +327,14 @@ public class GameButtonsPanel : MonoBehaviour {
                         }
                     }
                 }
-                int randindex = 0;
-                randindex = UnityEngine.Random.Range(0, hintObjList.Count);
-                this.hintObj = hintObjList[randindex].gameObject;
-                StartCoroutine(PuzzleRotateHits());
+                if (hintObjList.Count > 0)
+                {
+                    this.useHints = true;
+                    int randindex = 0;
+                    randindex = UnityEngine.Random.Range(0, hintObjList.Count);
+                    this.hintObj = hintObjList[randindex].gameObject;
+                    StartCoroutine(PuzzleRotateHits());
+                }
             }
             else if (this.hintsType == HintsType.difference)
             {

@@ -249,11 +249,11 @@ public class GameLogicFind : MonoBehaviour
 
     private void ActivateSelectedItems(string itemName)
     {
-        // Hides every scene item that is not in selectedItems, so an unlisted lookalike cannot be
-        // tapped.
+        // Hides every scene item that is neither in selectedItems nor already active (an earlier
+        // group's items have left selectedItems), so an unlisted lookalike cannot be tapped.
         for (int i = 0; i < allActiveItems.Count; i++)
         {
-            if (!selectedItems.Contains(allActiveItems[i]))
+            if (!selectedItems.Contains(allActiveItems[i]) && !activeItems.Contains(allActiveItems[i]))
             {
                 allActiveItems[i].SetActive(false);
             }
@@ -304,13 +304,12 @@ public class GameLogicFind : MonoBehaviour
         }
         if (isNullItems && !isCheckNull)
         {
-            // Stops at the first null entry, so "key" items after a destroyed one are never
-            // enabled.
+            // Skips destroyed entries, so "key" items after one are still enabled.
             foreach (GameObject t in needItems)
             {
                 if (t == null)
                 {
-                    break;
+                    continue;
                 }
                 else if (t.tag == "key")
                 {
@@ -417,10 +416,11 @@ public class GameLogicFind : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks maxItems objects for repeat visits. If enough already-played objects exist, the first
-    /// maxItems of them are used unchanged. Otherwise played objects come first and then shuffled
-    /// unplayed ones; the first maxItems are split into name groups and singles. Whole groups go in
-    /// first, capped at maxItems, then singles fill the rest.
+    /// Picks maxItems objects for repeat visits. The split fills unusedObjs with the played objects
+    /// and usedObjs with the unplayed ones. If enough unplayed objects exist, the first maxItems of
+    /// them are used. Otherwise unplayed objects come first and then shuffled played ones; the
+    /// first maxItems are split into name groups and singles. Whole groups go in first, capped at
+    /// maxItems, then singles fill the rest.
     /// </summary>
     private void AddRandomItemsToSelectedItems(int maxItems)
     {

@@ -266,8 +266,8 @@ public class GameLogicFindPair : MonoBehaviour
         }
 
         // The end test uses activeItems, which is empty until the panel has activated at least one
-        // item.
-        if (activeItems.Count == 0 && !isEndGame)
+        // item, so it waits until the logic has been initialised.
+        if (logicInitialized && activeItems.Count == 0 && !isEndGame)
         {
             isEndGame = true;
             EndGameControllerSherlock.Instance.EndGame();
@@ -278,7 +278,7 @@ public class GameLogicFindPair : MonoBehaviour
             {
                 if (t == null)
                 {
-                    break;
+                    continue;
                 }
                 else if (t.tag == "key")
                 {

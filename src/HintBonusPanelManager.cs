@@ -152,7 +152,7 @@ public class HintBonusPanelManager : MonoBehaviour
         {
             string url = string.Empty;
             // Store deep link chosen per Android storefront; any other sub-platform leaves an
-            // empty string, which still passes the null check below.
+            // empty string, which opens nothing and grants no reward.
             if (AppController.Instance.subPlatform.Equals(AndroidSubPlatform.GooglePlay))
             {
                 url = "market://details?id=" + currentPromoID;
@@ -170,7 +170,7 @@ public class HintBonusPanelManager : MonoBehaviour
                 url = "amzn://apps/android?p=" + currentPromoID;
             }
 
-            if (url != null)
+            if (url != string.Empty)
             {
                 NortevikUtils.NortevikDebugOut("Open rate url: " + url);
                 Application.OpenURL(url);

@@ -43,9 +43,8 @@ public class PremenuManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // There is no press guard here, so each tap after readyToSkip starts another
-        // LoadNextScene.
-        if (Input.GetButtonDown("Fire1") && readyToSkip)
+        // Only the first tap after readyToSkip starts LoadNextScene.
+        if (Input.GetButtonDown("Fire1") && readyToSkip && !press)
         {
             press = true;
             StartCoroutine(LoadNextScene());

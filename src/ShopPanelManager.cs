@@ -148,6 +148,8 @@ public class ShopPanelManager : MonoBehaviour
 	public void OpenShopDialog ()
 	{
 		gameObject.SetActive (true);
+        // A close still fading out must not hide the shop that opens again.
+        StopAllCoroutines();
         hideActivityIndicator();
         // On later opens the rows are not rebuilt; the owned state shown comes only from
         // SetItemIsPurchased updates.

@@ -84,6 +84,8 @@ public class SuggestDialogManager : MonoBehaviour {
         // The object is activated before setup and analytics so that CloseDialog can later start
         // its coroutine on it.
         gameObject.SetActive(true);
+        // A close still fading out must not hide the dialog that opens again.
+        StopAllCoroutines();
 
         currentType = type;
         SetupDialog(currentType);

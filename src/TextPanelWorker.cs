@@ -169,7 +169,7 @@ public class TextPanelWorker : MonoBehaviour {
                 if (GameLogicFind.Instance.isFindImage == false) {
                     actualLengthNeeded = wordsLengthInList + taskObject.TextScript.preferredWidth;
                 } else {
-                    actualLengthNeeded = wordsLengthInList + (_textPanelSize.y) * 7 / 10;
+                    actualLengthNeeded = wordsLengthInList + _textPanelSize.y;
                 }
             } else {
                 actualLengthNeeded = wordsLengthInList + taskObject.TextScript.preferredWidth;
@@ -254,6 +254,8 @@ public class TextPanelWorker : MonoBehaviour {
         }
 
         float curAccum = _wordsList[0].GetComponent<RectTransform>().sizeDelta.x;
+        _actualStringsCount = 1;
+        _indexOfFirstWordOnSecondString = -1;
 
         for (int i = 1; i < _wordsList.Count; i++) {
             float newAccum = curAccum + AppController.Instance.GUIParams.TextMinHorizontalSpacing
@@ -384,7 +386,7 @@ public class TextPanelWorker : MonoBehaviour {
                 secondStringLength = GetWordsLength(_indexOfFirstWordOnSecondString, numOfWordsOnSecondString + _indexOfFirstWordOnSecondString);
                 secondStringLength += AppController.Instance.GUIParams.TextMinHorizontalSpacing * (numOfWordsOnSecondString - 1);
                 
-                if (secondStringLength < _textPanelSize.x) {
+                if (secondStringLength < _textPanelSize.x || numOfWordsOnSecondString == 1) {
                     break;
                 }
 
@@ -392,7 +394,7 @@ public class TextPanelWorker : MonoBehaviour {
                     --numOfWordsOnSecondString;
                 }
 
-            } while (numOfWordsOnSecondString > 1);
+            } while (numOfWordsOnSecondString >= 1);
 
             // First word position
             curX = (_textPanelSize.x - secondStringLength) / 2.0f;

@@ -82,7 +82,8 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
     void OnDestroy()
     {
-        // Cleared on any destroy, so Exists turns false until another instance wakes.
-        _instance = null;
+        // Cleared only when the kept instance goes, so Exists turns false until another one wakes;
+        // a duplicate that destroys itself in Awake leaves it in place.
+        if (_instance == this) _instance = null;
     }
 }

@@ -122,6 +122,25 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoGroupsOfLookalikesListedInOneFillStayFindable()
+        {
+            Scenes.FirstSet[1] = "Umbrella";
+            try
+            {
+                OpenScene(2);
+                Assert.Equal("Umbrella x2", WordText("Umbrella"));
+                Assert.Equal("Coin x2", WordText("Coin"));
+                Assert.Equal(5, GameLogicFind.Instance.activeItems.Count);
+                Assert.All(GameLogicFind.Instance.activeItems, item => Assert.True(item.activeSelf));
+                FinishLevel();
+            }
+            finally
+            {
+                Scenes.FirstSet[1] = "Lantern";
+            }
+        }
+
+        [Fact]
         public void LaterVisitTakesUnplayedItemsWhenThereAreEnough()
         {
             PlayerPrefs.SetInt("FindGame2", 2);

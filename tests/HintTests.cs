@@ -37,8 +37,14 @@ namespace Tests
             Assert.True(Find("DialogCanvas/Dialog").activeSelf);
             Assert.Equal("The Hint is recharging; it takes some time", DialogText("Text1"));
             Assert.Equal("Get an Instant Hint and always be fully armed!", DialogText("Text2"));
+            // Closed and opened again before its fade ends, the dialog stays up.
+            Host.Click("ButtonWatchVideo");
+            Host.Wait(0.3f);
+            Host.Click("Hint");
+            Host.Wait(1f);
+            Assert.True(Find("DialogCanvas/Dialog").activeSelf);
 
-            Host.Wait(31.1f);
+            Host.Wait(29.8f);
             Assert.Null(GameObject.Find("Hint/timer"));
             Assert.Null(GameObject.Find("HintLasso"));
             Host.Click("Hint");

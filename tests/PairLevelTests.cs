@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using lannebex.domain;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -48,6 +49,23 @@ namespace Tests
             Assert.Empty(logic.activeItems);
             Host.Wait(3.5f);
             Assert.True(Find("EndDialog").activeSelf);
+        }
+
+        [Fact]
+        public void PairLevelLeftToStartLaterDoesNotEndBeforeItsCardsAreDealt()
+        {
+            SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                GameLogicFindPair logic = Object.FindObjectOfType<GameLogicFindPair>();
+                if (logic != null) logic.initOnStart = false;
+            };
+            OpenScene(3);
+            Host.Wait(1f);
+            Assert.False(GameLogicFindPair.Instance.isEndGame);
+            Assert.False(Find("EndDialog").activeSelf);
+
+            GameLogicFindPair.Instance.InitGameLogicFind();
+            Assert.Equal("5 pairs of Cup", WordText("Cup"));
         }
     }
 }

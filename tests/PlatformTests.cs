@@ -88,6 +88,13 @@ namespace Tests
             Assert.Empty(threads);
             Host.Step();
             Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, threads);
+
+            // A second dispatcher, as a reloaded scene's would be, destroys itself and leaves the first in place.
+            new GameObject("MainThreadExecutor").AddComponent<UnityMainThreadDispatcher>();
+            Host.Step();
+            UnityMainThreadDispatcher.Instance().Enqueue(NoteThread(threads));
+            Host.Step();
+            Assert.Equal(2, threads.Count);
         }
     }
 }

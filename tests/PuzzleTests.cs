@@ -57,6 +57,13 @@ namespace Tests
             Assert.Equal("00:33", Find<Text>("Time").text);
             Assert.Equal("3618", Find<Text>("EndDialog/Panel/Score").text);
             Assert.Equal(3, AppController.GetStarsForLevel(4));
+
+            // With every tile home a hint has nothing to turn: it neither fails nor blocks the button.
+            Host.Wait(30f);
+            Host.Click("Hint");
+            Host.Click("Hint");
+            Assert.Null(GameObject.Find("Hint/timer"));
+            Assert.False(Find("DialogCanvas/Dialog").activeSelf);
         }
 
         [Fact]

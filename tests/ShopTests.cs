@@ -20,6 +20,12 @@ namespace Tests
         {
             OpenScene(1);
             Host.Click("ShopButton");
+            // Closed and opened again before its fade ends, the shop stays up.
+            Host.Click("ButtonClose");
+            Host.Wait(0.3f);
+            Host.Click("ShopButton");
+            Host.Wait(1f);
+            Assert.True(Find("DialogCanvas/Shop").activeSelf);
             HdoProduct[] products = AppController.Instance.nortevikPurchasing.configuredIaps;
             Assert.Equal(4, products.Length);
             for (int i = 0; i < products.Length; i++)

@@ -778,7 +778,7 @@ namespace lannebex.domain
                 }
             }
 
-            if (SceneManager.GetActiveScene().name.Equals("Menu"))
+            if (SceneManager.GetActiveScene().name.Equals("MainMenu"))
             {
                 GameObject shop = GameObject.Find("Shop");
                 if (null != shop)
