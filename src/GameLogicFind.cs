@@ -416,35 +416,34 @@ public class GameLogicFind : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks maxItems objects for repeat visits. The split fills unusedObjs with the played objects
-    /// and usedObjs with the unplayed ones. If enough unplayed objects exist, the first maxItems of
-    /// them are used. Otherwise unplayed objects come first and then shuffled played ones; the
-    /// first maxItems are split into name groups and singles. Whole groups go in first, capped at
-    /// maxItems, then singles fill the rest.
+    /// Picks maxItems objects for repeat visits. If enough unplayed objects exist, the first
+    /// maxItems of them are used. Otherwise unplayed objects come first and then shuffled played
+    /// ones; the first maxItems are split into name groups and singles. Whole groups go in first,
+    /// capped at maxItems, then singles fill the rest.
     /// </summary>
     private void AddRandomItemsToSelectedItems(int maxItems)
     {
         selectedItems.Clear();
         playedItemsNames = AppController.GetPlayedItemsForLevel(SceneManager.GetActiveScene().buildIndex);
 
-        List<GameObject> unusedObjs = new List<GameObject>();
-        List<GameObject> usedObjs = new List<GameObject>();
-        ItemsHelper.SplitItemsObjsByImageNames(playedItemsNames, allActiveItems, unusedObjs, usedObjs);
+        List<GameObject> playedObjs = new List<GameObject>();
+        List<GameObject> unplayedObjs = new List<GameObject>();
+        ItemsHelper.SplitItemsObjsByImageNames(playedItemsNames, allActiveItems, playedObjs, unplayedObjs);
 
         // Add unique objects
-        ItemsHelper.RandomizeList(unusedObjs);
-        if (usedObjs.Count >= maxItems)
+        ItemsHelper.RandomizeList(playedObjs);
+        if (unplayedObjs.Count >= maxItems)
         {
-            selectedItems.AddRange(usedObjs.GetRange(0, maxItems));
+            selectedItems.AddRange(unplayedObjs.GetRange(0, maxItems));
             // Add all names of that objs to played items
             ItemsHelper.AddUniqueObjectImageNamesToList(playedItemsNames, selectedItems);
             return;
         }
 
-        // Group usedObjs and unusedObjs
+        // Group unplayedObjs and playedObjs
         List<GameObject> allObjects = new List<GameObject>();
-        allObjects.AddRange(usedObjs);
-        allObjects.AddRange(unusedObjs);
+        allObjects.AddRange(unplayedObjs);
+        allObjects.AddRange(playedObjs);
 
         List<List<GameObject>> myGroups = new List<List<GameObject>>();
         List<GameObject> uniqueItems = new List<GameObject>();
