@@ -23,7 +23,7 @@ public class GUIHelper
     {
         // Uses the texture's own pixel size, so a sprite taken from an atlas reports the atlas
         // proportions.
-        return (float)image.mainTexture.width / (float)image.mainTexture.height;
+        return (float)image.mainTexture.width / image.mainTexture.height;
     }
 
     /// <summary>
@@ -106,20 +106,20 @@ public class GUIHelper
             component.GetComponent<Image>().SetNativeSize();
         }
 
-        RectTransform communicationRectTransform = component.GetComponent<RectTransform>();
-        communicationRectTransform.sizeDelta = communicationRectTransform.sizeDelta * aspect;
+        RectTransform componentRectTransform = component.GetComponent<RectTransform>();
+        componentRectTransform.sizeDelta = componentRectTransform.sizeDelta * aspect;
     }
 
     public static void ResizeComponentByAspect(GameObject component, Vector2 size, float aspect)
     {
-        RectTransform communicationRectTransform = component.GetComponent<RectTransform>();
-        communicationRectTransform.sizeDelta = size * aspect;
+        RectTransform componentRectTransform = component.GetComponent<RectTransform>();
+        componentRectTransform.sizeDelta = size * aspect;
     }
 
     public static void RecalculateLocalCoords(GameObject component, Vector2 originalCoords, float aspect)
     {
-        RectTransform communicationRectTransform = component.GetComponent<RectTransform>();
-        communicationRectTransform.localPosition = aspect * originalCoords;
+        RectTransform componentRectTransform = component.GetComponent<RectTransform>();
+        componentRectTransform.localPosition = aspect * originalCoords;
     }
 
     /// <summary>
@@ -222,20 +222,18 @@ public class GUIHelper
         int currentFontSize = maxFont;
 
         GameObject dummyText = new GameObject("Temp");
-        Text teext = dummyText.AddComponent<Text>();
-        teext.font = Resources.Load<Font>
+        Text text = dummyText.AddComponent<Text>();
+        text.font = Resources.Load<Font>
             (AppController.Instance.GUIParams.TextParams.DefaultFont);
-        teext.fontStyle = style;
-        teext.text = textStr;
-        teext.fontSize = currentFontSize;
+        text.fontStyle = style;
+        text.text = textStr;
+        text.fontSize = currentFontSize;
 
-        float preferedWidht = teext.preferredWidth;
-
-        float preferedHeight = teext.preferredHeight;
+        float preferredWidth = text.preferredWidth;
 
         while (true)
         {
-            if (preferedWidht < maxWidth)
+            if (preferredWidth < maxWidth)
             {
                 break;
             }
@@ -245,11 +243,9 @@ public class GUIHelper
             }
 
             currentFontSize--;
-            teext.fontSize = currentFontSize;
+            text.fontSize = currentFontSize;
 
-            preferedWidht = teext.preferredWidth;
-
-            preferedHeight = teext.preferredHeight;
+            preferredWidth = text.preferredWidth;
         }
         UnityEngine.Object.Destroy(dummyText);
         return currentFontSize;
