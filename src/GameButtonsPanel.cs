@@ -579,9 +579,9 @@ public class GameButtonsPanel : MonoBehaviour {
 		// Find-pair levels highlight on their own text panel. Any other level needs
 		// GameLogicFind.Instance, or this throws.
 		if (GameLogicFindPair.Instance == null){
-			GameLogicFind.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlighteWords(lightItem);
+			GameLogicFind.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlightWords(lightItem);
 		}else{
-			GameLogicFindPair.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlighteWords(lightItem);
+			GameLogicFindPair.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlightWords(lightItem);
 		}
     }
 
@@ -590,9 +590,9 @@ public class GameButtonsPanel : MonoBehaviour {
         lightItem = false;
 
 		if (GameLogicFindPair.Instance == null){
-			GameLogicFind.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlighteWords(lightItem);
+			GameLogicFind.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlightWords(lightItem);
 		}else{
-			GameLogicFindPair.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlighteWords(lightItem);
+			GameLogicFindPair.Instance.TextPanel.GetComponent<TextPanelWorker>().HighlightWords(lightItem);
 		}
     }
 

@@ -109,9 +109,9 @@ public class TextPanelWorker : MonoBehaviour {
             return AddWordResult.Ignored;
         }
         
-        var gameObject = Instantiate(TextPrefab) as GameObject;
-        gameObject.name = itemName;
-        var taskObject = gameObject.GetComponent<TaskObjectScript>();
+        var wordObject = Instantiate(TextPrefab) as GameObject;
+        wordObject.name = itemName;
+        var taskObject = wordObject.GetComponent<TaskObjectScript>();
 
         if (GameLogicFind.Instance != null && GameLogicFind.Instance.isFindImage == true) {
             // Outline sprites are loaded by convention from
@@ -140,21 +140,21 @@ public class TextPanelWorker : MonoBehaviour {
 
         if (GameLogicFind.Instance != null) {
             if (GameLogicFind.Instance.isFindImage == false) {
-                gameObject.GetComponent<RectTransform>().sizeDelta
+                wordObject.GetComponent<RectTransform>().sizeDelta
                     = new Vector2(taskObject.TextScript.preferredWidth, taskObject.TextScript.preferredHeight);
             } else {
                 taskObject.TextScript.enabled = false;
-                gameObject.GetComponent<RectTransform>().sizeDelta
+                wordObject.GetComponent<RectTransform>().sizeDelta
                     = new Vector2(_textPanelSize.y, _textPanelSize.y * 7 / 10);
             }
         } else { 
-            gameObject.GetComponent<RectTransform>().sizeDelta
+            wordObject.GetComponent<RectTransform>().sizeDelta
                 = new Vector2(taskObject.TextScript.preferredWidth, taskObject.TextScript.preferredHeight);
         }
 
         if (_wordsList.Count == 0) {
-            gameObject.transform.SetParent(this.gameObject.transform, false);
-            _wordsList.Add(gameObject);
+            wordObject.transform.SetParent(this.gameObject.transform, false);
+            _wordsList.Add(wordObject);
 
             _actualStringsCount = 1;
         } else {
@@ -176,8 +176,8 @@ public class TextPanelWorker : MonoBehaviour {
             }
 
             if (actualLengthNeeded < _textPanelSize.x) {
-                gameObject.transform.SetParent(this.gameObject.transform, false);
-                _wordsList.Add(gameObject);
+                wordObject.transform.SetParent(this.gameObject.transform, false);
+                _wordsList.Add(wordObject);
 
                 _actualStringsCount = 1;
             }
@@ -187,11 +187,11 @@ public class TextPanelWorker : MonoBehaviour {
                 // returns NoFreeSpace.
                 if (AppController.Instance.GUIParams.StringsCount == 2 && GameLogicFind.Instance.isFindImage == false) {
                     if (_indexOfFirstWordOnSecondString == -1) {
-                        gameObject.transform.SetParent(this.gameObject.transform, false);
+                        wordObject.transform.SetParent(this.gameObject.transform, false);
                         // The first entry that does not fit starts the second line; everything
                         // added after it goes to the second line.
                         _indexOfFirstWordOnSecondString = _wordsList.Count;
-                        _wordsList.Add(gameObject);
+                        _wordsList.Add(wordObject);
 
                         _actualStringsCount = 2;
                     } else {
@@ -199,24 +199,24 @@ public class TextPanelWorker : MonoBehaviour {
                         lengthInList += (_wordsList.Count - _indexOfFirstWordOnSecondString) * AppController.Instance.GUIParams.TextMinHorizontalSpacing;
 
                         if (taskObject.TextScript.preferredWidth + lengthInList < _textPanelSize.x) {
-                            gameObject.transform.SetParent(this.gameObject.transform, false);
-                            _wordsList.Add(gameObject);
+                            wordObject.transform.SetParent(this.gameObject.transform, false);
+                            _wordsList.Add(wordObject);
                         } else {
-                            Destroy(gameObject);
+                            Destroy(wordObject);
                             return AddWordResult.NoFreeSpace;
                         }
                     }
                 }
                 else {
-                    Destroy(gameObject);
+                    Destroy(wordObject);
                     return AddWordResult.NoFreeSpace;
                 }
             } else {
                 if (AppController.Instance.GUIParams.StringsCount == 2) {
                     if (_indexOfFirstWordOnSecondString == -1) {
-                        gameObject.transform.SetParent(this.gameObject.transform, false);
+                        wordObject.transform.SetParent(this.gameObject.transform, false);
                         _indexOfFirstWordOnSecondString = _wordsList.Count;
-                        _wordsList.Add(gameObject);
+                        _wordsList.Add(wordObject);
 
                         _actualStringsCount = 2;
                     } else {
@@ -224,16 +224,16 @@ public class TextPanelWorker : MonoBehaviour {
                         lengthInList += (_wordsList.Count - _indexOfFirstWordOnSecondString) * AppController.Instance.GUIParams.TextMinHorizontalSpacing;
 
                         if (taskObject.TextScript.preferredWidth + lengthInList < _textPanelSize.x) {
-                            gameObject.transform.SetParent(this.gameObject.transform, false);
-                            _wordsList.Add(gameObject);
+                            wordObject.transform.SetParent(this.gameObject.transform, false);
+                            _wordsList.Add(wordObject);
                         } else {
-                            Destroy(gameObject);
+                            Destroy(wordObject);
                             return AddWordResult.NoFreeSpace;
                         }
                     }
                 }
                 else {
-                    Destroy(gameObject);
+                    Destroy(wordObject);
                     return AddWordResult.NoFreeSpace;
                 }
             }
@@ -281,16 +281,16 @@ public class TextPanelWorker : MonoBehaviour {
             return;
         }
 
-        var gameObject = Instantiate(DelimiterPrefab) as GameObject;
-        gameObject.transform.SetParent(this.gameObject.transform, false);
+        var delimiter = Instantiate(DelimiterPrefab) as GameObject;
+        delimiter.transform.SetParent(this.gameObject.transform, false);
 
-        var rectTransform = gameObject.GetComponent<RectTransform>();
-        var text = gameObject.GetComponent<Text>();
+        var rectTransform = delimiter.GetComponent<RectTransform>();
+        var text = delimiter.GetComponent<Text>();
 
         rectTransform.sizeDelta = new Vector2(text.preferredWidth, text.preferredHeight);
         rectTransform.localPosition = position;
 
-        _delimitersList.Add(gameObject);
+        _delimitersList.Add(delimiter);
     }
 
     private void RemoveAllDelimiters() {
@@ -435,12 +435,12 @@ public class TextPanelWorker : MonoBehaviour {
     public GameObject GetElementWithName(string itemName, bool ignorePickedItems) {
         for (int i = 0; i < _wordsList.Count; ++i) {
             var go = _wordsList[i];
-            var taskObscript = go.GetComponent<TaskObjectScript>();
+            var taskObjectScript = go.GetComponent<TaskObjectScript>();
 
             // With ignorePickedItems set, a picked entry is skipped so a later unpicked entry with
             // the same name can still match.
-            if (taskObscript.ItemName.Equals(itemName)) {
-                if (ignorePickedItems && taskObscript.IsPicked) {
+            if (taskObjectScript.ItemName.Equals(itemName)) {
+                if (ignorePickedItems && taskObjectScript.IsPicked) {
                     continue;
                 }
                 return go;
@@ -452,10 +452,10 @@ public class TextPanelWorker : MonoBehaviour {
 
     public GameObject GetElementWithText(string itemText, bool ignorePickedItems) {
         foreach (var i in _wordsList) {
-            var taskObscript = i.GetComponent<TaskObjectScript>();
+            var taskObjectScript = i.GetComponent<TaskObjectScript>();
             // Matches the displayed text, so counts and pair wording must match exactly.
-            if (taskObscript.TextScript.text.Equals(itemText)) {
-                if (ignorePickedItems && taskObscript.IsPicked) {
+            if (taskObjectScript.TextScript.text.Equals(itemText)) {
+                if (ignorePickedItems && taskObjectScript.IsPicked) {
                     continue;
                 }
                 return i;
@@ -484,14 +484,14 @@ public class TextPanelWorker : MonoBehaviour {
     /// <summary>
     /// Stores the flag so entries added later get the same highlight state.
     /// </summary>
-    public void HighlighteWords(bool isHighlighted)
+    public void HighlightWords(bool isHighlighted)
     {
         wordsIsHighlited = isHighlighted;
         for (int i = 0; i < _wordsList.Count; ++i)
         {
             var go = _wordsList[i];
-            var taskObscript = go.GetComponent<TaskObjectScript>();
-            taskObscript.SetHighlighted(wordsIsHighlited);
+            var taskObjectScript = go.GetComponent<TaskObjectScript>();
+            taskObjectScript.SetHighlighted(wordsIsHighlited);
             
         }
     }
