@@ -469,8 +469,8 @@ public class GameButtonsPanel : MonoBehaviour {
 		// Interpolation stops at elapsedTime/time just below 1, so the scroll can end a little
 		// short of the target.
 		while(elapsedTime < time){
-			Vector2 newVolume = Vector2.Lerp(startPosition, endPosition,(elapsedTime/time));
-			scroll.normalizedPosition = newVolume;
+			Vector2 newPosition = Vector2.Lerp(startPosition, endPosition,(elapsedTime/time));
+			scroll.normalizedPosition = newPosition;
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}

@@ -85,17 +85,17 @@ public class GameLogicFind : MonoBehaviour
     private void Start()
     {
         NortevikUtils.NortevikDebugOut("NORTEVIK GameLogicFind : Start()");
-        // Runs before initCacher, so the word panel is filled before the background tap catcher is
+        // Runs before initCatcher, so the word panel is filled before the background tap catcher is
         // attached.
         if (initOnStart) InitGameLogicFind();
-        initCacher();
+        initCatcher();
     }
 
     /// <summary>
     /// Makes the parent of "Items" a transition-free button so taps that miss every item still
     /// reach BackCatcher; the existing-Button check keeps a second call from stacking listeners.
     /// </summary>
-    private void initCacher() {
+    private void initCatcher() {
         GameObject itemsGameObject = GameObject.Find("Items");
         if (itemsGameObject != null) {
             GameObject BackGroundGameObject = itemsGameObject.transform.parent.gameObject;

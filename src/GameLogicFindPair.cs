@@ -80,10 +80,10 @@ public class GameLogicFindPair : MonoBehaviour
     {
         NortevikUtils.NortevikDebugOut("NORTEVIK GameLogicFindPair : Start()");
         if (initOnStart) InitGameLogicFind();
-        initCacher();
+        initCatcher();
     }
 
-    private void initCacher() {
+    private void initCatcher() {
         GameObject itemsGameObject = GameObject.Find("Items");
         if (itemsGameObject != null) {
             GameObject BackGroundGameObject = itemsGameObject.transform.parent.gameObject;

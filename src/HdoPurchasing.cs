@@ -14,7 +14,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
     private IExtensionProvider extensions;
 
     private bool initInProcess = false;
-    private bool InitializationFaild=false;
+    private bool InitializationFailed=false;
     private InitializationFailureReason failureReason;
 
     // ids
@@ -211,7 +211,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
         }
 
 
-        InitializationFaild = false;
+        InitializationFailed = false;
         initInProcess = false; // stop inititializing check
     }
 
@@ -234,7 +234,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
                 break;
         };
         failureReason = error;
-        InitializationFaild = true;
+        InitializationFailed = true;
         initInProcess = false; // stop inititializing check
 
     }

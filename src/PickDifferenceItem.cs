@@ -20,7 +20,7 @@ public class PickDifferenceItem : MonoBehaviour {
             if (element.name == itemName)
             {
                 element.gameObject.GetComponent<Button>().interactable = false;
-                CreatCycle(this.gameObject, element);
+                CreateCircles(this.gameObject, element);
                 ChangeScore();
                 GameLogicDifference.Instance.selectedElementsLeft.RemoveAt(index);
                 break;
@@ -45,7 +45,7 @@ public class PickDifferenceItem : MonoBehaviour {
             if (element.name == itemName)
             {
                 element.GetComponent<Button>().interactable = false;
-                CreatCycle(this.gameObject, element);
+                CreateCircles(this.gameObject, element);
                 ChangeScore();
                 GameLogicDifference.Instance.selectedElementsRight.RemoveAt(index);
                 break;
@@ -62,30 +62,30 @@ public class PickDifferenceItem : MonoBehaviour {
 		}
     }
     //-----------------------------------------------------------
-    private void CreatCycle(GameObject gameThis, GameObject gameOther)
+    private void CreateCircles(GameObject gameThis, GameObject gameOther)
     {
         // Each circle side is the tile's size plus 10, and at least 35. Example: a 20x50 tile gets
         // a 35x60 circle.
-        float cycleSize = 35.0f; // size CYCLE
+        float circleSize = 35.0f;
 
-        var cycle = Instantiate(GameLogicDifference.Instance.cycle);
+        var circle = Instantiate(GameLogicDifference.Instance.cycle);
         // SetParent keeps the world position by default, which changes the local scale, so the
         // scale is set back to 1 below.
-        cycle.transform.SetParent(gameThis.transform.parent);   
-        cycle.GetComponent<RectTransform>().sizeDelta =
-            new Vector2(Mathf.Max(gameThis.GetComponent<RectTransform>().rect.width + 10.0f, cycleSize),
-                     Mathf.Max(gameThis.GetComponent<RectTransform>().rect.height + 10.0f, cycleSize));
-        cycle.transform.localPosition = gameThis.transform.localPosition;
-        cycle.transform.localScale = new Vector3(1, 1, 1);
+        circle.transform.SetParent(gameThis.transform.parent);   
+        circle.GetComponent<RectTransform>().sizeDelta =
+            new Vector2(Mathf.Max(gameThis.GetComponent<RectTransform>().rect.width + 10.0f, circleSize),
+                     Mathf.Max(gameThis.GetComponent<RectTransform>().rect.height + 10.0f, circleSize));
+        circle.transform.localPosition = gameThis.transform.localPosition;
+        circle.transform.localScale = new Vector3(1, 1, 1);
 
-        cycle = Instantiate(GameLogicDifference.Instance.cycle);
-        cycle.transform.SetParent(gameOther.transform.parent);
-        cycle.transform.localPosition = gameOther.transform.localPosition;
+        circle = Instantiate(GameLogicDifference.Instance.cycle);
+        circle.transform.SetParent(gameOther.transform.parent);
+        circle.transform.localPosition = gameOther.transform.localPosition;
         // Both circles are sized from gameThis, so the two sides always match.
-        cycle.GetComponent<RectTransform>().sizeDelta = 
-            new Vector2(Mathf.Max(gameThis.GetComponent<RectTransform>().rect.width + 10.0f, cycleSize),
-                     Mathf.Max(gameThis.GetComponent<RectTransform>().rect.height + 10.0f, cycleSize));
-        cycle.transform.localScale = new Vector3(1, 1, 1);
+        circle.GetComponent<RectTransform>().sizeDelta = 
+            new Vector2(Mathf.Max(gameThis.GetComponent<RectTransform>().rect.width + 10.0f, circleSize),
+                     Mathf.Max(gameThis.GetComponent<RectTransform>().rect.height + 10.0f, circleSize));
+        circle.transform.localScale = new Vector3(1, 1, 1);
     }
 
     void ChangeScore()

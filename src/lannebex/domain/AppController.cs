@@ -57,7 +57,7 @@ namespace lannebex.domain
         private int _AchivLevelsWithoutHint;
         private int _AchivLevelsWithoutBlackScreen;
 
-        private int savedTragetFrameRate = -1;
+        private int savedTargetFrameRate = -1;
         private float savedFixedDeltaTime = 0.05f;
 
 
@@ -625,9 +625,9 @@ namespace lannebex.domain
 
             if (focusStatus)
             {
-                if (savedTragetFrameRate > 1)
+                if (savedTargetFrameRate > 1)
                 {
-                    Application.targetFrameRate = savedTragetFrameRate;
+                    Application.targetFrameRate = savedTargetFrameRate;
                 }
                 else 
                 {
@@ -638,7 +638,7 @@ namespace lannebex.domain
             }
             else
             { 
-                savedTragetFrameRate = Application.targetFrameRate;
+                savedTargetFrameRate = Application.targetFrameRate;
                 Application.targetFrameRate = 1;
 
                 savedFixedDeltaTime = Time.fixedDeltaTime;
@@ -795,12 +795,12 @@ namespace lannebex.domain
                     }
                 }
 
-                GameObject sotryDialog = GameObject.Find("StoryDialog");
-                if (null != sotryDialog)
+                GameObject storyDialog = GameObject.Find("StoryDialog");
+                if (null != storyDialog)
                 {
-                    if (sotryDialog.activeSelf)
+                    if (storyDialog.activeSelf)
                     {
-                        sotryDialog.SetActive(false);
+                        storyDialog.SetActive(false);
                     }
                 }
             }
