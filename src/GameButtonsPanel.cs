@@ -241,7 +241,7 @@ public class GameButtonsPanel : MonoBehaviour {
     private void DoHintObj(GameObject ObjToBeHinted)
     {
         ScrollMoveToObj (ObjToBeHinted);
-        tmpOval = Instantiate(prefabOval) as GameObject;
+        tmpOval = Instantiate(prefabOval);
         tmpOval.name = "HintLasso"; 
 
         if (ObjToBeHinted.GetComponent<PickItem>() == null) // word
@@ -330,8 +330,7 @@ public class GameButtonsPanel : MonoBehaviour {
                 if (hintObjList.Count > 0)
                 {
                     this.useHints = true;
-                    int randindex = 0;
-                    randindex = UnityEngine.Random.Range(0, hintObjList.Count);
+                    int randindex = UnityEngine.Random.Range(0, hintObjList.Count);
                     this.hintObj = hintObjList[randindex].gameObject;
                     StartCoroutine(PuzzleRotateHits());
                 }

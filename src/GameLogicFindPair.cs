@@ -381,8 +381,7 @@ public class GameLogicFindPair : MonoBehaviour
         playedItemsNames = AppController.GetPlayedItemsForLevel(SceneManager.GetActiveScene().buildIndex);
         Debug.Log("playedItemsNames.count = " + playedItemsNames.Count);
 
-        List<GameObject> allObjects = new List<GameObject>();
-        allObjects = allActiveItems;
+        List<GameObject> allObjects = allActiveItems;
         ItemsHelper.RandomizeList(allObjects);
 
         int addedCount = 0;

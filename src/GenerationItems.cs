@@ -83,7 +83,7 @@ public class GenerationItems : MonoBehaviour {
 
                     }
 
-                    GameObject itm = (GameObject)Instantiate(tmp, posObj, new Quaternion(0, 0, 0, 0));
+                    GameObject itm = Instantiate(tmp, posObj, new Quaternion(0, 0, 0, 0));
                     itm.transform.SetParent(canvas.transform);
                     RectTransform rt = itm.GetComponent<RectTransform>();
                     rt.localScale = new Vector3(1, 1, 1);

@@ -154,7 +154,7 @@ public class HdoPurchasing : MonoBehaviour, IStoreListener
                           );
         }
 
-        UnityPurchasing.Initialize((IStoreListener)this, builder);
+        UnityPurchasing.Initialize(this, builder);
     }
 
 

@@ -36,8 +36,6 @@ public class HintBonusPanelManager : MonoBehaviour
 
         List<string> appsID = null;
 
-        string[] downloadedGames = PlayerPrefs.GetString("DownloadedGamesID").Split(','); 
-
         // Scene 7 puts a different game first; the order of the list decides which game is
         // promoted.
         if (SceneManager.GetActiveScene().buildIndex == 7)

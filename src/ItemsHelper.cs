@@ -124,7 +124,7 @@ public static class ItemsHelper
 
     public static List<string> GetElementsNames(List<GameObject> list)
     {
-        List<string> resultList = new List<string>(); ;
+        List<string> resultList = new List<string>();
         for (int i = 0; i < list.Count; i++)
         {
             resultList.Add(list[i].name);
@@ -134,7 +134,7 @@ public static class ItemsHelper
 
     public static List<string> GetElementsImageNames(List<GameObject> list)
     {
-        List<string> resultList = new List<string>(); ;
+        List<string> resultList = new List<string>();
         for (int i = 0; i < list.Count; i++)
         {
             Image image = list[i].GetComponent<Image>();

@@ -97,7 +97,7 @@ public class PickDifferenceItem : MonoBehaviour {
         AppController.Instance.ScoreMultiplierValue++;
         if (popUpScorePrefab != null)
         {
-            GameObject popUpScore = Instantiate(popUpScorePrefab) as GameObject;
+            GameObject popUpScore = Instantiate(popUpScorePrefab);
             popUpScore.name = "AddToScoreText";
             popUpScore.transform.SetParent(GameObject.Find("GuiPanel").transform);
             popUpScore.GetComponent<Text>().text = "+" + count.ToString();

@@ -350,7 +350,7 @@ public class ShopPanelManager : MonoBehaviour
 			// Покупки можно отключать по стадии запроса строк из магазина.
 			if (go.GetComponent<Button>() != null)
 			{
-				go.GetComponent<Button>().interactable = value;;
+				go.GetComponent<Button>().interactable = value;
 			}
         }
 

@@ -525,10 +525,8 @@ namespace lannebex.domain
                     ScrollRect sr = scrollView.GetComponent<ScrollRect>();
 
 
-                    int stupidDiff = 1;
-
                     baseScrollDiff = (float)(LastPlayedGameLevel - 2) /
-						(SceneManager.sceneCountInBuildSettings - stupidDiff - 3);
+						(SceneManager.sceneCountInBuildSettings - 1 - 3);
 
                     baseScrollDiff = Mathf.Clamp(baseScrollDiff, 0f, 1f);
                     sr.horizontalScrollbar.value = baseScrollDiff;

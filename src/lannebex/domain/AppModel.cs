@@ -214,7 +214,7 @@ public class HdoPlayer
         }
         else if (productId.Equals(HdoPurchasing.IapId_GoldMaster))
         {
-            return (FeatureId_FastHint + ":Ever, " + FeatureId_Skip + ":Ever, " + FeatureId_UnlockNoAds + ":Ever, " + FeatureId_PreviewHint + ":Ever"); ;
+            return (FeatureId_FastHint + ":Ever, " + FeatureId_Skip + ":Ever, " + FeatureId_UnlockNoAds + ":Ever, " + FeatureId_PreviewHint + ":Ever");
         }
         else if (productId.Equals(HdoPurchasing.IapId_LikeABoss))
         {
